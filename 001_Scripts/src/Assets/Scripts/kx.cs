@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Gravity : MonoBehaviour {
+	
+	
+ void OnTriggerStay(Collider other){
+ 
+        if (other.attachedRigidbody){
+        
+            other.attachedRigidbody.AddForce(-Vector3.up * 0.4f, ForceMode.VelocityChange);
+
+        }
+   }
+}

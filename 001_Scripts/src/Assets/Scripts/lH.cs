@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class MoveAztecStingerAI1 : MonoBehaviour {
+
+	void Start () 
+
+	{
+
+		if (GameObject.Find("career1") && GameObject.FindGameObjectsWithTag ("STING") != null )  
+
+				transform.Translate(0,0,-150);
+
+		}
+
+
+}

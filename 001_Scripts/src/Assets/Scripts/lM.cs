@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class MovePositionIf15AI : MonoBehaviour {
+	
+	
+void Awake()
+	{
+
+		
+		if (GameObject.Find("career1")) {
+
+
+			transform.Translate(-40,0,0);
+			
+			if (GameObject.Find("MovePositionHudBack"))
+				
+				transform.Translate(20,0,0);
+			
+		}
+		
+		
+		
+	}
+}

@@ -1,0 +1,10 @@
+public enum ClickedEvent
+{
+	clicked,
+	held,
+	released,
+	entered,
+	hover,
+	exited,
+	numberOf
+}

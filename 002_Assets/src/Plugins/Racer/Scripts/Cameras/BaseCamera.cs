@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class BaseCamera : MonoBehaviour 
+{
+	public abstract float FoV { get; }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[AddComponentMenu("Racer/Camera/Platform Specific Draw Distance")]
+public class PlatformSpecificDrawDistance : MonoBehaviour
+{	
+	public void OnEnable()
+	{
+		//keep our screen on all the time in betas
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
+		gameObject.AddComponent("FlareLayer");
+	}
+	public void OnDisable()
+	{
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
+	}
+}

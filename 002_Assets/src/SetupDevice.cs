@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("Racer/Setup Device")]
+public class SetupDevice : MonoBehaviour {
+
+}
