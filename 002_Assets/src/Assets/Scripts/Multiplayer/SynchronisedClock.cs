@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Mathfx;
+using static Mathfx;
 
 [AddComponentMenu("Racer/Multiplayer/Match/Synchronised Clock")]
 public class SynchronisedClock : MonoBehaviour {

@@ -1,6 +1,7 @@
 public enum ClickedEvent
 {
 	clicked,
+	pressed,
 	held,
 	released,
 	entered,
