@@ -1,0 +1,103 @@
+// Stand-in for UnityEngine's immediate-mode GUI (Unity is not on this machine): draws nothing, keeps what a frame draws, answers buttons from touches.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
+
+	[Serializable]
+	public class GUIContent
+	{
+		public string text;
+		public Texture image;
+	}
+
+	public class GUISkin : Object { }
+
+	public class GUIStyle
+	{
+		public string name;
+		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+	}
+
+	public static class GUI
+	{
+		public class Drawn
+		{
+			public string kind, text, owner;
+			public Rect rect;
+		}
+
+		public static List<Drawn> record = new List<Drawn>();
+		public static GUISkin skin { get; set; }
+		public static bool changed { get; set; }
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		static GameObject who;
+		static Vector2 offset;
+		static Stack<Vector2> offsets = new Stack<Vector2>();
+
+		internal static GameObject owner
+		{
+			get { return who; }
+			set { who = value; matrix = Matrix4x4.identity; changed = false; offset = Vector2.zero; offsets.Clear(); }
+		}
+
+		internal static void BeginFrame() { record.Clear(); }
+
+		static Rect Draw(string kind, Rect position, string text)
+		{
+			float x0 = float.MaxValue, y0 = x0, x1 = float.MinValue, y1 = x1;
+			for (int i = 0; i < 4; i++)
+			{
+				Vector3 p = matrix.MultiplyPoint3x4(new Vector3(position.x + offset.x + (i & 1) * position.width, position.y + offset.y + (i >> 1) * position.height, 0));
+				x0 = Math.Min(x0, p.x); y0 = Math.Min(y0, p.y); x1 = Math.Max(x1, p.x); y1 = Math.Max(y1, p.y);
+			}
+			Rect r = new Rect(x0, y0, x1 - x0, y1 - y0);
+			record.Add(new Drawn { kind = kind, text = text, owner = who != null ? who.name : null, rect = r });
+			return r;
+		}
+
+		static string Text(Texture image) { return image != null ? image.name : null; }
+		static string Text(GUIContent content) { return content == null ? null : content.text ?? Text(content.image); }
+
+		static bool Press(Rect position, string text, bool held)
+		{
+			Rect r = Draw(held ? "RepeatButton" : "Button", position, text);
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				Touch t = Input.GetTouch(i);
+				float x = t.position.x, y = Screen.height - t.position.y;
+				bool phase = held ? t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled : t.phase == TouchPhase.Ended;
+				if (phase && x >= r.x && x < r.x + r.width && y >= r.y && y < r.y + r.height) return true;
+			}
+			return false;
+		}
+
+		public static void Label(Rect position, string text, GUIStyle style) { Draw("Label", position, text); }
+		public static void Label(Rect position, Texture image, GUIStyle style) { Draw("Label", position, Text(image)); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { Draw("Label", position, Text(content)); }
+		public static void Box(Rect position, string text, GUIStyle style) { Draw("Box", position, text); }
+		public static void Box(Rect position, Texture image, GUIStyle style) { Draw("Box", position, Text(image)); }
+		public static void Box(Rect position, GUIContent content, GUIStyle style) { Draw("Box", position, Text(content)); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Press(position, text, false); }
+		public static bool Button(Rect position, Texture image, GUIStyle style) { return Press(position, Text(image), false); }
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Press(position, Text(content), false); }
+		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return Press(position, text, true); }
+		public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return Press(position, Text(image), true); }
+		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return Press(position, Text(content), true); }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
+		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { Draw("TextArea", position, text); return text; }
+		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return value; }
+		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue, GUIStyle style) { return value; }
+
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar)
+		{
+			offsets.Push(offset);
+			offset = new Vector2(offset.x + position.x - viewRect.x - scrollPosition.x, offset.y + position.y - viewRect.y - scrollPosition.y);
+			return scrollPosition;
+		}
+
+		public static void EndScrollView() { offset = offsets.Pop(); }
+	}
+}

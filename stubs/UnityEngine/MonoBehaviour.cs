@@ -1,0 +1,73 @@
+// Stand-in for UnityEngine's Behaviour, MonoBehaviour and yield instructions (Unity is not on this machine): enabling, Invoke, coroutines.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        bool on = true;
+
+        public bool enabled {
+            get => on;
+            set {
+                if (on == value) return;
+                on = value;
+                if (this is MonoBehaviour mb && go != null && go.active) {
+                    if (value) Engine.Activate(mb);
+                    else Engine.Deactivate(mb, false);
+                }
+            }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, onEnabled;
+
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+            Engine.invokes.Add(new Engine.Invocation { mb = this, method = methodName, at = Time.now + time, repeat = repeatRate });
+        public void CancelInvoke() => Engine.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => !i.dead && i.mb == this && i.method == methodName);
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) {
+            var m = Engine.Lookup(GetType(), methodName).none;
+            return m == null ? null : Engine.Start(this, (IEnumerator)Engine.Run(this, m, null), methodName);
+        }
+        // Unity: by name stops only the coroutines started by name.
+        public void StopCoroutine(string methodName) {
+            foreach (Coroutine c in Engine.routines.ToArray())
+                if (c.owner == this && c.name == methodName) Engine.Finish(c);
+        }
+        public void StopAllCoroutines() {
+            foreach (Coroutine c in Engine.routines.ToArray())
+                if (c.owner == this) Engine.Finish(c);
+        }
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal string name;
+        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal double until;
+        internal int ready;
+        internal bool done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+}
