@@ -1,6 +1,9 @@
 // The Menu scene: the persistent managers (made once), the GUI camera and the garage's main page, whose buttons
 // move the camera to the other pages or load the other scenes. Each job's scenes and pages are in their own file.
 using UnityEngine;
+using Object = UnityEngine.Object;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Melrera;
 
@@ -104,7 +107,60 @@ public static partial class Scenes
 		loading.screens = screens.ToArray();
 	}
 
-	static partial void AudioManager();
-	static partial void RecordsManager();
-	static partial void CareerManagers();
+	// The sounds the game plays, by name, each in a category whose volume is a PlayerPrefsFloat.
+	public static readonly Dictionary<string, AudioClip> Clips = new Dictionary<string, AudioClip>();
+	static readonly string[][] Sounds =
+	{
+		new[] { "effects", "click", "0.3", "you_placed", "1", "first", "0.6", "second", "0.6", "third", "0.6", "fourth", "0.6", "time_out", "1.5", "crash", "0.5", "gear", "0.3", "screech", "0.8" },
+		new[] { "engine", "engine", "1", "offroad", "1" },
+		new[] { "music", "menu_music", "60" },
+	};
+
+	static void AudioManager()
+	{
+		GameObject go = Manager("AudioPool");
+		for (int i = 0; i < 8; i++)
+		{
+			GameObject handle = Build.Obj("handle" + i, go.transform, Vector3.zero);
+			handle.AddComponent<AudioSource>();
+			Build.Add<AudioHandle>(handle);
+		}
+		AudioPool pool = Build.Add<AudioPool>(go);
+		pool.masterVolume = new PlayerPrefsFloat { keyname = "master_volume", defaultValue = 1f };
+		pool.categories = Sounds.Select(s => new AudioPool.Category
+		{
+			name = s[0],
+			volumeControl = new PlayerPrefsFloat { keyname = s[0] + "_volume", defaultValue = 1f },
+			clips = Enumerable.Range(0, s.Length / 2).Select(i => Clips[s[1 + 2 * i]] = new AudioClip { name = s[1 + 2 * i], length = float.Parse(s[2 + 2 * i], CultureInfo.InvariantCulture) }).ToArray(),
+		}).ToArray();
+	}
+
+	// The records: a local store named "local" and a Game Center store.
+	static void RecordsManager()
+	{
+		GameObject go = Manager("RecordHolder");
+		RecordHolder holder = go.AddComponent<RecordHolder>();
+		LocalStore local = Build.Obj("local", go.transform, Vector3.zero).AddComponent<LocalStore>();
+		GameCenterStore gameCenter = Build.Obj("gamecenter", go.transform, Vector3.zero).AddComponent<GameCenterStore>();
+		gameCenter.authenticate = GameObject.Find("GameCenter").GetComponent<AuthenticateGameCenter>();
+		gameCenter.tablePrefix = "racer.";
+		holder.stores = new Racer.Records.BaseStoreType[] { local, gameCenter };
+	}
+
+	// Two seasons of the example's tracks; three profile slots in PlayerPrefs.
+	static void CareerManagers()
+	{
+		CareerManager career = Manager("CareerManager").AddComponent<CareerManager>();
+		career.seasons = new[]
+		{
+			new CareerManager.SeasonData { car = 0, tracks = new[] { 0, 1 }, ai = 3, difficulty = 0.8f, positionToAdvance = 3 },
+			new CareerManager.SeasonData { car = 1, tracks = new[] { 1, 0 }, ai = 3, difficulty = 0.9f, positionToAdvance = 1 },
+		};
+		career.pointsForPosition = new[] { 10, 6, 4, 3, 2, 1 };
+		career.trophyScreens = new[] { "trophy_gold", "trophy_silver", "trophy_bronze", "trophy_none" };
+		for (int i = 0; i < career.profileStorage.Length; i++)
+		{
+			career.profileStorage[i] = new PlayerPrefsString { keyname = "career_profile_" + i, defaultValue = "{}" };
+		}
+	}
 }
