@@ -85,7 +85,7 @@ public static class Phone
 		if (at == null) return;
 		Touches(new Touch(Finger, at.Value, TouchPhase.Began));
 		Host.Frame();
-		int steps = by == Vector2.zero ? 0 : 5;
+		int steps = by == Vector2.zero ? 1 : 5;
 		for (int i = 1; i <= steps; i++)
 		{
 			Touches(new Touch(Finger, at.Value + by * ((float)i / steps), TouchPhase.Moved));

@@ -119,7 +119,7 @@ public static partial class Scenes
 	static void AudioManager()
 	{
 		GameObject go = Manager("AudioPool");
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < 16; i++)
 		{
 			GameObject handle = Build.Obj("handle" + i, go.transform, Vector3.zero);
 			handle.AddComponent<AudioSource>();

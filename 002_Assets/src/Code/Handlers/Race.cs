@@ -98,6 +98,18 @@ public class RaceTracker : MonoBehaviour
 				finishedRacers = latest + 1;
 			}
 			
+			for(int i = positions.Count - timeOverRacers - 1; i >= finishedRacers; i--)
+			{
+				CarV3 late = positions[i];
+				if(HasTimedOut(late))
+				{
+					positions.RemoveAt(i);
+					positions.Add(late);
+					timeOverRacers++;
+					if(OnRacerTimeOut != null) OnRacerTimeOut(late);
+				}
+			}
+			
 			positions.Sort(positions.Count - timeOverRacers, timeOverRacers, comparison);
 			
 			if(finishedRacers + timeOverRacers == positions.Count)
