@@ -125,7 +125,6 @@ public static partial class Scenes
 		box.size = new Vector3(2, 1, 4);
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.mass = 1000 + 200 * model;
-		body.angularDrag = 2;
 		go.AddComponent<Animation>().AddClip("CRASH", 1);
 		CarV3 car = Build.Add<CarV3>(go);
 		Func<string, float, float, float, Transform> at = (n, x, y, z) => Build.Obj(n, go.transform, new Vector3(x, y, z)).transform;
@@ -154,15 +153,12 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject w = Build.Obj("wheel" + i, go.transform, new Vector3(i % 2 == 0 ? -1 : 1, 0.4f, i < 2 ? 1.4f : -1.4f));
-			WheelCollider wc = w.AddComponent<WheelCollider>();
-			wc.radius = 0.4f;
-			wc.suspensionDistance = 0.2f;
 			Transform visual = Build.Obj("tyre", w.transform, Vector3.zero).transform;
 			if (player)
 			{
 				WheelV3PlayerCar wheel = w.AddComponent<WheelV3PlayerCar>();
 				wheel.car = car;
-				wheel.radius = wc.radius;
+				wheel.radius = 0.4f;
 				wheel.steeringWheel = i < 2;
 				wheel.visualisation = visual;
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
@@ -174,7 +170,7 @@ public static partial class Scenes
 			{
 				WheelV3 wheel = w.AddComponent<WheelV3>();
 				wheel.car = car;
-				wheel.radius = wc.radius;
+				wheel.radius = 0.4f;
 				wheel.steeringWheel = i < 2;
 				wheel.visualisation = visual;
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
