@@ -62,7 +62,9 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			Vector3 at = new Vector3(i < 2 ? 70 * (2 * i - 1) : 0, 1, i < 2 ? 0 : 60 * (2 * i - 5));
-			Build.Box("wall" + i, root.transform, at, i < 2 ? new Vector3(2, 2, 120) : new Vector3(140, 2, 2)).layer = WallLayer;
+			GameObject wall = Build.Box("wall" + i, root.transform, at, i < 2 ? new Vector3(2, 2, 120) : new Vector3(140, 2, 2));
+			wall.layer = WallLayer;
+			wall.tag = "wall";
 		}
 		TrackData track = root.AddComponent<TrackData>();
 		track.path = path;
@@ -213,7 +215,7 @@ public static partial class Scenes
 	}
 
 	// A GUI screen: the point the GUI camera moves to; its content sits 10 in front (z 10).
-	static Transform GuiScreen(RaceParts r, string name, int slot)
+	public static Transform GuiScreen(RaceParts r, string name, int slot)
 	{
 		return Build.Obj(name, r.gui, new Vector3(PageWidth * slot, 0, -10)).transform;
 	}
