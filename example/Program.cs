@@ -78,7 +78,7 @@ public static class Phone
 		Host.SetTouches(all.ToArray());
 	}
 
-	// A finger lands on NAME, moves by `by` over a few frames (none for a tap) and lifts.
+	// A finger lands on NAME, moves by `by` over a few frames (a tap rests one frame, as a real one does) and lifts.
 	static void Swipe(string name, Vector2 by)
 	{
 		Vector2? at = Where(name);
