@@ -78,14 +78,14 @@ public static class Phone
 		Host.SetTouches(all.ToArray());
 	}
 
-	// A finger lands on NAME, moves by `by` over a few frames (none for a tap) and lifts.
+	// A finger lands on NAME, moves by `by` over a few frames (a tap rests one frame, as a real one does) and lifts.
 	static void Swipe(string name, Vector2 by)
 	{
 		Vector2? at = Where(name);
 		if (at == null) return;
 		Touches(new Touch(Finger, at.Value, TouchPhase.Began));
 		Host.Frame();
-		int steps = by == Vector2.zero ? 0 : 5;
+		int steps = by == Vector2.zero ? 1 : 5;
 		for (int i = 1; i <= steps; i++)
 		{
 			Touches(new Touch(Finger, at.Value + by * ((float)i / steps), TouchPhase.Moved));
