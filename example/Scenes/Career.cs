@@ -114,11 +114,12 @@ public static partial class Scenes
 			Build.Add<LoadSceneOnButtonAction>(slot.gameObject).scene = "career_lobby";
 			EraseOnButtonAction erase = Build.Button<EraseOnButtonAction>("erase" + i, row, new Vector3(110, 0, 0), "erase");
 			erase.index = i;
+			CustomFont name = CareerFont("slot" + i + "_name", slot.transform, new Vector3(0, -20, -1), pool);
 			SyncProfileWithCareer sync = Build.Add<SyncProfileWithCareer>(row.gameObject);
 			sync.index = i;
 			sync.button = slot.gameObject;
 			sync.delateButton = erase.gameObject;
-			sync.text = CareerFont("slot" + i + "_name", slot.transform, new Vector3(0, -20, -1), pool);
+			sync.text = name;
 		}
 		CareerLoad("back", gui, new Vector3(-180, 130, 0), "back", "Menu");
 	}
