@@ -6,13 +6,13 @@ using Melrera;
 public static partial class Scenes
 {
 	static readonly string[] Medals = { "gold", "silver", "bronze" };
-	static readonly string[] CareerCars = { "hatch", "coupe" };
 
 	static partial void RegisterCareer()
 	{
 		Host.RegisterScene("new_game", NewGame);
 		Host.RegisterScene("load_game", LoadGame);
 		Host.RegisterScene("career_lobby", CareerLobby);
+		Host.RegisterScene("career_race", CareerRace);
 		foreach (string medal in Medals.Concat(new[] { "none" }))
 		{
 			Host.RegisterScene("trophy_" + medal, () => Trophy(medal));
@@ -39,30 +39,16 @@ public static partial class Scenes
 		return go;
 	}
 
-	// A scene's GUI root (GUI layer) with its camera, title and a font pool for its CustomFonts.
+	// A scene's GUI root (GUI layer) with its camera, title and a font pool for its CustomFonts (their text is what the screen prints).
 	static Transform CareerGui(string title, out FontPool pool)
 	{
 		GameObject gui = Build.Obj("gui", null, Vector3.zero);
 		gui.layer = Build.GuiLayer;
 		Build.GuiCamera("gui_camera", null, new Vector3(0, 0, -10), gui.layer, 1);
 		Build.Text("title", gui.transform, new Vector3(0, 135, 0), title);
-		pool = Build.Obj("font", gui.transform, new Vector3(0, -1000, 0)).AddComponent<FontPool>();
-		pool.characters = "abcdefghijklmnopqrstuvwxyz0123456789.";
-		pool.prefabs = pool.characters.Select(c =>
-		{
-			GameObject glyph = Build.Obj(c.ToString(), null, Vector3.zero);
-			glyph.transform.localScale = new Vector3(8, 12, 1);
-			glyph.AddComponent<MeshRenderer>().material = new Material();
-			return Host.Prefab(glyph);
-		}).ToArray();
+		pool = Build.Obj("font", gui.transform, Vector3.zero).AddComponent<FontPool>();
+		pool.prefabs = new GameObject[0];
 		return gui.transform;
-	}
-
-	static CustomFont CareerFont(string name, Transform parent, Vector3 position, FontPool pool)
-	{
-		CustomFont font = Build.Obj(name, parent, position).AddComponent<CustomFont>();
-		font.pool = pool;
-		return font;
 	}
 
 	// One inactive text per name: what a Sync... script switches on.
@@ -83,7 +69,7 @@ public static partial class Scenes
 		Transform gui = CareerGui("new career", out pool);
 		EnterDefaultname enter = Build.Button<EnterDefaultname>("name", gui, new Vector3(0, 60, 0), "name:");
 		enter.button = enter.GetComponent<BSGUIButton>();
-		enter.text = CareerFont("name_text", enter.transform, new Vector3(0, -20, -1), pool);
+		enter.text = FontText("name_text", enter.transform, new Vector3(0, -20, -1), "", pool);
 		SyncDefaultName name = Build.Add<SyncDefaultName>(enter.text.gameObject);
 		name.defaultName = new PlayerPrefsString { keyname = enter.keyname, defaultValue = "player" };
 		name.text = enter.text;
@@ -114,7 +100,7 @@ public static partial class Scenes
 			Build.Add<LoadSceneOnButtonAction>(slot.gameObject).scene = "career_lobby";
 			EraseOnButtonAction erase = Build.Button<EraseOnButtonAction>("erase" + i, row, new Vector3(110, 0, 0), "erase");
 			erase.index = i;
-			CustomFont name = CareerFont("slot" + i + "_name", slot.transform, new Vector3(0, -20, -1), pool);
+			CustomFont name = FontText("slot" + i + "_name", slot.transform, new Vector3(0, -20, -1), "", pool);
 			SyncProfileWithCareer sync = Build.Add<SyncProfileWithCareer>(row.gameObject);
 			sync.index = i;
 			sync.button = slot.gameObject;
@@ -129,8 +115,8 @@ public static partial class Scenes
 	{
 		FontPool pool;
 		Transform gui = CareerGui("career", out pool);
-		Build.Add<SyncActiveCareerName>(gui.gameObject).text = CareerFont("career_name", gui, new Vector3(-200, 100, 0), pool);
-		Build.Add<SyncCarWithActiveCareer>(gui.gameObject).options = CareerOptions("car", gui, new Vector3(-200, 70, 0), "car: ", CareerCars);
+		Build.Add<SyncActiveCareerName>(gui.gameObject).text = FontText("career_name", gui, new Vector3(-200, 100, 0), "", pool);
+		Build.Add<SyncCarWithActiveCareer>(gui.gameObject).options = CareerOptions("car", gui, new Vector3(-200, 70, 0), "car: ", CarNames);
 		Build.Add<SyncTrackWithActiveCareer>(gui.gameObject).options = CareerOptions("track", gui, new Vector3(-200, 40, 0), "next: ", Tracks);
 		LobbyLeaderBoard board = Build.Add<LobbyLeaderBoard>(Build.Obj("leaderboard", gui, new Vector3(0, 100, 0)));
 		board.resultsPerPage = 3;
@@ -152,8 +138,7 @@ public static partial class Scenes
 	// A season's end: the medal of each race of each season, the next season's car, and continue.
 	static void Trophy(string medal)
 	{
-		FontPool pool;
-		Transform gui = CareerGui(medal == "none" ? "season over" : medal + " trophy", out pool);
+		Transform gui = CareerGui(medal == "none" ? "season over" : medal + " trophy", out _);
 		CareerManager.SeasonData[] seasons = CareerManager.Instance.seasons;
 		for (int s = 0; s < seasons.Length; s++)
 		{
@@ -171,8 +156,58 @@ public static partial class Scenes
 		{
 			SyncCarWithSeason car = Build.Add<SyncCarWithSeason>(Build.Obj("new_car", gui, Vector3.zero));
 			car.season = seasons.Length - 1;
-			car.options = CareerOptions("car", gui, new Vector3(0, -60, 0), "new car: ", CareerCars);
+			car.options = CareerOptions("car", gui, new Vector3(0, -60, 0), "new car: ", CarNames);
 		}
 		Build.Button<LeaveTrophyScreenOnButton>("continue", gui, new Vector3(0, -110, 0), "continue");
+	}
+
+	// The race's parts with the season's world; results, this race's points and the running leaderboard side by side.
+	static void CareerRace()
+	{
+		RaceParts r = RaceHud();
+		CareerWorldBuilder world = Build.Obj("world", r.root.transform, Vector3.zero).AddComponent<CareerWorldBuilder>();
+		world.tracks = Tracks;
+		world.cars = r.cars;
+		world.carContainer = r.carContainer;
+		world.carToId = r.carToId;
+		world.hud = r.hud;
+		world.aiAfterRace = r.aiAfterRace;
+		world.toggleCam = r.toggleCam;
+		world.accelerometer = r.accelerometer;
+		world.screenControls = r.screenControls;
+		world.countdown = r.countdown;
+		CareerRaceOverMonitor monitor = Build.Obj("race_over", r.root.transform, Vector3.zero).AddComponent<CareerRaceOverMonitor>();
+		monitor.countdown = r.countdown;
+		monitor.placedScreen = r.placedScreen;
+		monitor.resultsScreen = r.resultsScreen;
+		monitor.timeoutScreen = r.timeoutScreen;
+		monitor.guiCamera = r.guiCamera;
+		monitor.carToId = r.carToId;
+		monitor.world = world;
+		monitor.placed = r.placed;
+		monitor.results = r.results;
+		monitor.points = CareerTable(r, "race_", 10);
+		monitor.leaderboard = CareerTable(r, "total_", 110);
+		r.results.table.ForEach(row => { row.name.transform.localPosition += Vector3.left * 80; row.time.transform.localPosition += Vector3.left * 140; });
+		monitor.timeOutClip = Clip("time_out");
+		monitor.youPlacedClip = Clip("you_placed");
+		monitor.positionClips = new[] { "first", "second", "third", "fourth" }.Select(Clip).ToArray();
+		monitor.timeOutOneShot = Build.Add<OneShot>(r.timeoutScreen.gameObject);
+		monitor.timeOutOneShot.clip = monitor.timeOutClip;
+		monitor.timeOutOneShot.enabled = false;
+		Build.Button<CompleteCareerRaceOnButtonAction>("continue", r.resultsScreen, new Vector3(120, -130, 10), "continue").leaderboard = monitor.points;
+		Build.Button<RestartCareerraceOnButton>("retry", r.timeoutScreen, new Vector3(-120, -130, 10), "retry");
+		Build.Button<LeaveGameOverOnButtonAction>("leave", r.timeoutScreen, new Vector3(120, -130, 10), "leave");
+	}
+
+	static Results CareerTable(RaceParts r, string prefix, float x)
+	{
+		Results table = Build.Obj(prefix + "table", r.resultsScreen, Vector3.zero).AddComponent<Results>();
+		table.table = Enumerable.Range(0, GridSize).Select(i => new Results.Row
+		{
+			name = FontText(prefix + "name" + i, r.resultsScreen, new Vector3(x, 100 - 30 * i, 10), "", r.font),
+			time = FontText(prefix + "points" + i, r.resultsScreen, new Vector3(x + 80, 100 - 30 * i, 10), "", r.font),
+		}).ToList();
+		return table;
 	}
 }
