@@ -62,7 +62,9 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			Vector3 at = new Vector3(i < 2 ? 70 * (2 * i - 1) : 0, 1, i < 2 ? 0 : 60 * (2 * i - 5));
-			Build.Box("wall" + i, root.transform, at, i < 2 ? new Vector3(2, 2, 120) : new Vector3(140, 2, 2)).layer = WallLayer;
+			GameObject wall = Build.Box("wall" + i, root.transform, at, i < 2 ? new Vector3(2, 2, 120) : new Vector3(140, 2, 2));
+			wall.layer = WallLayer;
+			wall.tag = "wall";
 		}
 		TrackData track = root.AddComponent<TrackData>();
 		track.path = path;
@@ -125,7 +127,6 @@ public static partial class Scenes
 		box.size = new Vector3(2, 1, 4);
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.mass = 1000 + 200 * model;
-		body.angularDrag = 2;
 		go.AddComponent<Animation>().AddClip("CRASH", 1);
 		CarV3 car = Build.Add<CarV3>(go);
 		Func<string, float, float, float, Transform> at = (n, x, y, z) => Build.Obj(n, go.transform, new Vector3(x, y, z)).transform;
@@ -154,15 +155,12 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject w = Build.Obj("wheel" + i, go.transform, new Vector3(i % 2 == 0 ? -1 : 1, 0.4f, i < 2 ? 1.4f : -1.4f));
-			WheelCollider wc = w.AddComponent<WheelCollider>();
-			wc.radius = 0.4f;
-			wc.suspensionDistance = 0.2f;
 			Transform visual = Build.Obj("tyre", w.transform, Vector3.zero).transform;
 			if (player)
 			{
 				WheelV3PlayerCar wheel = w.AddComponent<WheelV3PlayerCar>();
 				wheel.car = car;
-				wheel.radius = wc.radius;
+				wheel.radius = 0.4f;
 				wheel.steeringWheel = i < 2;
 				wheel.visualisation = visual;
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
@@ -174,7 +172,7 @@ public static partial class Scenes
 			{
 				WheelV3 wheel = w.AddComponent<WheelV3>();
 				wheel.car = car;
-				wheel.radius = wc.radius;
+				wheel.radius = 0.4f;
 				wheel.steeringWheel = i < 2;
 				wheel.visualisation = visual;
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
@@ -217,7 +215,7 @@ public static partial class Scenes
 	}
 
 	// A GUI screen: the point the GUI camera moves to; its content sits 10 in front (z 10).
-	static Transform GuiScreen(RaceParts r, string name, int slot)
+	public static Transform GuiScreen(RaceParts r, string name, int slot)
 	{
 		return Build.Obj(name, r.gui, new Vector3(PageWidth * slot, 0, -10)).transform;
 	}
