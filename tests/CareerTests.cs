@@ -22,6 +22,7 @@ public class CareerTests
 	[Fact]
 	public void NewProfileRacesCompletesAndIsSaved()
 	{
+		Random.seed = 0;
 		Game.Start("Menu");
 		Run("tap career", "tap new_game", "tap name", "type Ann", "tap create", "wait 1");
 		CareerManager career = CareerManager.Instance;
