@@ -63,7 +63,6 @@ public static class Phone
 			case "screen": Console.Write(Screen()); break;
 			case "pause": Host.Pause(); break;
 			case "resume": Host.Resume(); Host.Frame(); break;
-			case "autopilot": (Object.FindObjectOfType(typeof(EnableAIOnRaceFinished)) as EnableAIOnRaceFinished)?.gameObject.SendMessage("ActivateAIControl"); break; // the after-race AI drives the player's car now
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}

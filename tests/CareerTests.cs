@@ -28,7 +28,7 @@ public class CareerTests
 		CareerManager career = CareerManager.Instance;
 		Assert.Equal("career_lobby", Application.loadedLevelName);
 		Assert.Equal("ann", career[career.ActiveProfile].name);
-		Run("tap race", "wait 11", "autopilot", "wait 40");
+		Run("tap race", "wait 9", "tilt -0.6 -1 0", "press accelerator", "wait 40", "lift");
 		CareerRaceOverMonitor monitor = Object.FindObjectOfType(typeof(CareerRaceOverMonitor)) as CareerRaceOverMonitor;
 		Assert.Equal(new[] { "10", "6", "4", "3" }, monitor.points.table.Select(r => r.time.Text).ToArray());
 		int won = int.Parse(monitor.points.table.First(r => r.name.Text == "ann").time.Text);

@@ -176,7 +176,6 @@ public static partial class Scenes
 		world.accelerometer = r.accelerometer;
 		world.screenControls = r.screenControls;
 		world.countdown = r.countdown;
-		((IntelligentAI)r.aiAfterRace.ai).targetSpeedMPH = 55; // a quick driver when the AI takes the player's car (`autopilot`)
 		CareerRaceOverMonitor monitor = Build.Obj("race_over", r.root.transform, Vector3.zero).AddComponent<CareerRaceOverMonitor>();
 		monitor.countdown = r.countdown;
 		monitor.placedScreen = r.placedScreen;
