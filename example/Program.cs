@@ -95,11 +95,13 @@ public static class Phone
 		Host.Frame();
 	}
 
-	// Where the camera that shows the active object NAME puts it on screen.
+	// Where the camera that shows the active object NAME puts it on screen, else the centre of a GUI item drawn with text or owner NAME.
 	static Vector2? Where(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		Vector2? at = go == null ? null : OnScreen(go, go.collider != null ? go.collider.bounds.center : go.transform.position);
+		GUI.Drawn d = GUI.record.Where(g => g.text == name || g.owner == name).OrderBy(g => g.kind.EndsWith("Button") ? 0 : 1).FirstOrDefault();
+		if (at == null && d != null) at = new Vector2(d.rect.center.x, UnityEngine.Screen.height - d.rect.center.y);
 		if (at == null) Console.WriteLine("no " + name + " on screen");
 		return at;
 	}
@@ -125,7 +127,7 @@ public static class Phone
 			Add(texts, f.gameObject, f.Text, f.enabled);
 		foreach (GUI.Drawn d in GUI.record)
 			if (!string.IsNullOrEmpty(d.text))
-				texts.Add(new KeyValuePair<Vector2, string>(new Vector2(d.rect.x, UnityEngine.Screen.height - d.rect.y), d.owner + " [" + d.kind + "]: " + d.text));
+				texts.Add(new KeyValuePair<Vector2, string>(new Vector2(d.rect.x, UnityEngine.Screen.height - d.rect.y), d.owner + " [" + d.kind + "]: " + d.text + " at " + d.rect));
 		string s = "scene " + Application.loadedLevelName + "\n";
 		foreach (var t in texts.OrderByDescending(t => Mathf.Round(t.Key.y)).ThenBy(t => t.Key.x)) s += "  " + t.Value + "\n";
 		return s;

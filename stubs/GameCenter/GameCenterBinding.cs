@@ -32,6 +32,7 @@ public class GameCenterBinding
 	public static void reportScore(long score, string leaderboardId)
 	{
 		reportedScores.Add((leaderboardId, score));
+		UnityEngine.Debug.Log("Game Center: score " + score + " reported to " + leaderboardId);
 		GameCenterMultiplayerBinding.Post(() => GameCenterManager.ReportScoreFinished(leaderboardId));
 	}
 

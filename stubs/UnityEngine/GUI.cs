@@ -36,6 +36,8 @@ namespace UnityEngine
 		static GameObject who;
 		static Vector2 offset;
 		static Stack<Vector2> offsets = new Stack<Vector2>();
+		static TouchScreenKeyboard keyboard;
+		static Rect editing;
 
 		internal static GameObject owner
 		{
@@ -61,9 +63,11 @@ namespace UnityEngine
 		static string Text(Texture image) { return image != null ? image.name : null; }
 		static string Text(GUIContent content) { return content == null ? null : content.text ?? Text(content.image); }
 
-		static bool Press(Rect position, string text, bool held)
+		static bool Press(Rect position, string text, bool held) { return Touched(Draw(held ? "RepeatButton" : "Button", position, text), held); }
+
+		// A finger on `r` (held) or lifted inside it this frame.
+		static bool Touched(Rect r, bool held)
 		{
-			Rect r = Draw(held ? "RepeatButton" : "Button", position, text);
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				Touch t = Input.GetTouch(i);
@@ -87,7 +91,27 @@ namespace UnityEngine
 		public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return Press(position, Text(image), true); }
 		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return Press(position, Text(content), true); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
-		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { Draw("TextArea", position, text); return text; }
+		// A tap opens the on-screen keyboard on the text; what is typed there comes back as the text, and GUI.changed.
+		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style)
+		{
+			Rect r = Draw("TextArea", position, text);
+			if (Touched(r, false))
+			{
+				keyboard = TouchScreenKeyboard.Open(text, TouchScreenKeyboardType.Default, false, true, false, false);
+				editing = r;
+			}
+			else if (keyboard != null && editing.Equals(r))
+			{
+				if (keyboard.text != text)
+				{
+					changed = true;
+					text = keyboard.text.Length > maxLength ? keyboard.text.Substring(0, maxLength) : keyboard.text;
+					record[record.Count - 1].text = text;
+				}
+				if (keyboard.done) keyboard = null;
+			}
+			return text;
+		}
 		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return value; }
 		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue, GUIStyle style) { return value; }
 
