@@ -73,14 +73,35 @@ public class RecordsTests
 	}
 
 	[Fact]
+	public void ARaceAtAnotherLapCountIsNotRecorded()
+	{
+		Game.Start("Menu");
+		PlayerPrefs.SetInt(Scenes.AutoAccelerateKey, 1);
+		GameCenterBinding.reportedScores.Clear();
+		foreach (string command in new[] { "tap singleplayer", "swipe tracks -200 0", "wait 1", "tap tracks", "tap laps_up", "tap ai_down", "tap ai_down", "tap ai_down", "tap start", "tilt -0.7 -1 0", "wait 100" })
+		{
+			Phone.Run(command);
+		}
+		Assert.NotEqual(TrackData.Instance.defaultLaps, TrackData.Instance.laps);
+		Assert.True(RaceTracker.Instance.HasCarFinished(SingleWorldBuilder.Instance.PlayerCar));
+		Assert.Null(Query("alpine"));
+		Assert.Empty(GameCenterBinding.reportedScores);
+	}
+
+	static RecordHolder.RecordData[] Query(string table)
+	{
+		RecordHolder.RecordData[] rows = { };
+		RecordHolder.Instance.OnQueriedDataReady += (store, name, data) => rows = data;
+		RecordHolder.Instance.Query("local", table);
+		Host.RunFrames(2);
+		return rows;
+	}
+
+	[Fact]
 	public void AnUnknownTableAnswersWithNoRows()
 	{
 		Game.Start("Menu");
-		RecordHolder.RecordData[] rows = { };
-		RecordHolder.Instance.OnQueriedDataReady += (store, table, data) => rows = data;
-		RecordHolder.Instance.Query("local", "nowhere");
-		Host.RunFrames(2);
-		Assert.Null(rows);
+		Assert.Null(Query("nowhere"));
 	}
 
 	[Fact]
