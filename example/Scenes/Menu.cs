@@ -20,12 +20,15 @@ public static partial class Scenes
 		RegisterRecords();
 		RegisterMultiplayer();
 		RegisterLibrary();
+		RegisterMenus();
 	}
 	static partial void RegisterRaces();
 	static partial void RegisterCareer();
 	static partial void RegisterRecords();
 	static partial void RegisterMultiplayer();
 	static partial void RegisterLibrary();
+	static partial void RegisterMenus();
+	static partial void MenuExtras(Transform gui, Transform main, Camera cam);
 	static partial void SinglePlayerPage(Transform page, Transform back);
 	static partial void CareerPage(Transform page, Transform back);
 	static partial void MultiplayerPage(Transform page, Transform back);
@@ -62,6 +65,7 @@ public static partial class Scenes
 			}
 		}
 		Build.Button<GlobalHighscoresOnButtonAction>("records", main, new Vector3(0, 60 - 40 * pages.Length, 0), "records");
+		MenuExtras(gui.transform, main, cam);
 	}
 
 	static GameObject Manager(string name)
