@@ -128,6 +128,8 @@ public static class Phone
 				texts.Add(new KeyValuePair<Vector2, string>(new Vector2(d.rect.x, UnityEngine.Screen.height - d.rect.y), d.owner + " [" + d.kind + "]: " + d.text));
 		string s = "scene " + Application.loadedLevelName + "\n";
 		foreach (var t in texts.OrderByDescending(t => Mathf.Round(t.Key.y)).ThenBy(t => t.Key.x)) s += "  " + t.Value + "\n";
+		RaceTimer clock = Object.FindObjectOfType(typeof(RaceTimer)) as RaceTimer;
+		if (clock != null) s += string.Format(CultureInfo.InvariantCulture, "  race clock: {0:0.00}\n", clock.TimeNow);
 		foreach (AudioHandle h in Object.FindObjectsOfType(typeof(AudioHandle)))
 			if (h.audio.isPlaying) s += string.Format(CultureInfo.InvariantCulture, "  sound {0}: {1} volume {2:0.##} pitch {3:0.##}{4}\n", h.name, h.audio.clip.name, h.audio.volume, h.audio.pitch, h.Looped ? " looped" : "");
 		return s;

@@ -160,8 +160,6 @@ public static partial class Scenes
 		car.AddComponent<SpinToWin>().rotationPerSecond = new Vector3(0, 30, 0);
 		car.AddComponent<SetColourOnStart>().colour = Color.red;
 		car.AddComponent<UniformScale>();
-		car.AddComponent<Rigidbody>().useGravity = false;
-		car.AddComponent<StayAwake>();
 		PlayAnimation bounce = Animated(car, "bounce", 0.5f);
 		Build.Add<Clickable>(car);
 		On(Build.Add<AnimateOnAction>(car), ClickedEvent.pressed).objects = new[] { bounce };
@@ -248,5 +246,44 @@ public static partial class Scenes
 		Build.Add<Clickable>(logo);
 		On(Build.Add<SwitchSceneOnAction>(logo), ClickedEvent.released).scene = "Menu";
 		ClickSounds(gui.transform);
+	}
+
+	// The race's pause and quit, the music ducked under the time-out one-shot, click sounds, cars kept awake.
+	static void MenusInRace(RaceParts r)
+	{
+		SetClockLockedOnButton pause = Build.Button<SetClockLockedOnButton>("pause", r.gui, new Vector3(180, 90, 0), "pause");
+		pause.newLock = true;
+		MoveCameraOnButtonAction show = Build.Add<MoveCameraOnButtonAction>(pause.gameObject);
+		show.target = r.guiCamera.gameObject;
+		show.newTransform = r.pauseScreen;
+		pause.transform.FindChild("pause_label").gameObject.AddComponent<HidePauseAtStartOfRace>();
+		LoadSceneOnButtonAction quit = Build.Button<LoadSceneOnButtonAction>("quit", r.pauseScreen, new Vector3(0, -50, 10), "quit");
+		quit.scene = "Menu";
+		quit.screen = "fade";
+		Build.Add<SetClockLockedOnButton>(quit.gameObject).newLock = false;
+		GameObject music = Build.Obj("race_music", r.root.transform, Vector3.zero);
+		music.tag = "track_music";
+		music.AddComponent<LoopWhileActive>().clip = Clips["menu_music"];
+		OneShot timeOut = Build.Add<OneShot>(r.timeoutScreen.gameObject);
+		timeOut.clip = Clips["time_out"];
+		timeOut.enabled = false;
+		Build.Add<MuteLoopWhileOneShotIsPlaying>(r.timeoutScreen.gameObject);
+		foreach (GameObject car in r.cars)
+		{
+			car.AddComponent<StayAwake>();
+		}
+		ClickSounds(r.gui);
+	}
+
+	// A chequered flag over the start line that waves as a car drives through it.
+	static void FinishFlag(Transform track, SmoothedPath path)
+	{
+		GameObject flag = Build.Obj("flag", track, Vector3.zero);
+		flag.transform.position = path.controlPoints[0].position + Vector3.up * 2;
+		flag.transform.rotation = path.controlPoints[0].rotation;
+		BoxCollider box = flag.AddComponent<BoxCollider>();
+		box.size = new Vector3(16, 3, 1);
+		box.isTrigger = true;
+		Build.Add<AnimateOnTriggerEnter>(Animated(flag, "wave", 1f).gameObject);
 	}
 }

@@ -86,6 +86,7 @@ public static partial class Scenes
 		CullHandler cull = Build.Add<CullHandler>(root);
 		cull.path = path;
 		cull.cullableMeshes = new MeshRenderer[0];
+		FinishFlag(root.transform, path);
 		return track;
 	}
 
@@ -297,6 +298,7 @@ public static partial class Scenes
 		r.loseFocus = Build.Obj("lose_focus", r.root.transform, Vector3.zero).AddComponent<SinglePlayerRaceLoseFocusPolicy>();
 		r.loseFocus.sourceCamera = r.guiCamera.transform;
 		r.loseFocus.newTransform = r.pauseScreen;
+		MenusInRace(r);
 		return r;
 	}
 
