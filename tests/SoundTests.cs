@@ -23,7 +23,7 @@ public class SoundTests
 		Assert.Equal(0.4f, click[0].audio.volume, 3);
 		Host.RunSeconds(Scenes.Clips["click"].length + 0.1f);
 		Assert.Empty(Playing("click"));
-		Assert.All(Enumerable.Range(0, 7).Select(i => AudioPool.Instance.Play(Scenes.Clips["click"])), Assert.NotNull);
+		Assert.All(Enumerable.Range(0, AudioPool.Instance.handles.Length - 1).Select(i => AudioPool.Instance.Play(Scenes.Clips["click"])), Assert.NotNull);
 	}
 
 	[Fact]
@@ -44,7 +44,7 @@ public class SoundTests
 	{
 		Game.Start("Menu");
 		Host.RunFrames(3);
-		for (int i = 0; i < 7; i++)
+		for (int i = 1; i < AudioPool.Instance.handles.Length; i++)
 		{
 			Assert.NotNull(AudioPool.Instance.Play(Scenes.Clips["time_out"]));
 		}
@@ -62,7 +62,7 @@ public class SoundTests
 		GameObject.Find("menu_music(Clone)").active = false;
 		Host.RunFrames(2);
 		Assert.Empty(Playing("menu_music"));
-		Assert.All(Enumerable.Range(0, 8).Select(i => AudioPool.Instance.Play(Scenes.Clips["click"])), Assert.NotNull);
+		Assert.All(Enumerable.Range(0, AudioPool.Instance.handles.Length).Select(i => AudioPool.Instance.Play(Scenes.Clips["click"])), Assert.NotNull);
 	}
 
 	[Fact]
