@@ -271,6 +271,7 @@ public static partial class Scenes
 		foreach (GameObject car in r.cars)
 		{
 			car.AddComponent<StayAwake>();
+			car.GetComponent<CarV3>().screachAngleRange = new Mathfx.Range(5, 12);
 		}
 		ClickSounds(r.gui);
 	}
