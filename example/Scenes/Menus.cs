@@ -218,7 +218,7 @@ public static partial class Scenes
 		return room;
 	}
 
-	// The credits: a roll on animation layers, tapped for a fanfare that ducks the music; two ways back to the Menu.
+	// The credits: a roll on animation layers, tapped for a fanfare that ducks the music; a Simple GUI replay; two ways back.
 	static void Credits()
 	{
 		GameObject gui = Build.Obj("gui", null, Vector3.zero);
@@ -246,6 +246,18 @@ public static partial class Scenes
 		Build.Add<Clickable>(logo);
 		On(Build.Add<SwitchSceneOnAction>(logo), ClickedEvent.released).scene = "Menu";
 		ClickSounds(gui.transform);
+		GameObject sgui = Build.Obj("credits_sgui", null, Vector3.zero);
+		sgui.AddComponent<SGUIRoot>().targetResolution = new Vector2(Screen.width, Screen.height);
+		GameObject replay = Build.Obj("replay", sgui.transform, new Vector3(400, 290, 0));
+		replay.transform.localScale = new Vector3(120, 30, 1);
+		replay.AddComponent<SGUIButton>().text = "replay";
+		replay.AddComponent<MeshRenderer>().material = Paint(Color.white);
+		replay.AddComponent<MaterialSwitcher>().materials = new[] { Paint(Color.white), Paint(Color.green) };
+		Build.Add<SwitchMaterialOnButton>(replay);
+		PlayAnimation again = replay.AddComponent<PlayAnimation>();
+		again.target = roll;
+		again.animationName = "roll";
+		Build.Add<PlayAnimationOnButton>(replay);
 	}
 
 	// The race's pause and quit, the music ducked under the time-out one-shot, click sounds, cars kept awake.
