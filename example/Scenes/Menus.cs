@@ -6,7 +6,7 @@ using Melrera;
 public static partial class Scenes
 {
 	static readonly string[] Volumes = { "master", "effects", "engine", "music" };
-	static partial void ControlOptions(Transform page);
+	static partial void ControlsTab(Transform page);
 
 	static partial void RegisterMenus()
 	{
@@ -33,7 +33,7 @@ public static partial class Scenes
 		return action;
 	}
 
-	// Tabs switched by the TransitionManager: sound (a Page fading by Faders) and controls (a Page sliding by Movers).
+	// Tabs by the TransitionManager: sound (a Page with Faders), controls (a Page with Movers; the scheme re-syncs once in).
 	static partial void OptionsPage(Transform page, Transform back)
 	{
 		Transform sound = Build.Obj("sound", page, Vector3.zero).transform;
@@ -42,11 +42,15 @@ public static partial class Scenes
 			VolumeSlider(sound, Volumes[i], 80 - 45 * i);
 		}
 		Transform controls = Build.Obj("controls", page, Vector3.zero).transform;
-		ControlOptions(controls);
+		ControlsTab(controls);
 		TransitionManager transition = page.gameObject.AddComponent<TransitionManager>();
 		transition.pages = new[] { TabPage(sound, true), TabPage(controls, false) };
 		transition.current = transition.pages[0];
 		controls.gameObject.SetActiveRecursively(false);
+		foreach (SyncControllerType scheme in controls.GetComponentsInChildren<SyncControllerType>(true))
+		{
+			transition.pages[1].moveIn.OnMoveFinished += m => scheme.Sync();
+		}
 		for (int i = 0; i < 2; i++)
 		{
 			TransitionOnButtonAction tab = Build.Button<TransitionOnButtonAction>(transition.pages[i].name + "_tab", page, new Vector3(-40 + 110 * i, 130, 0), transition.pages[i].name);
@@ -260,16 +264,25 @@ public static partial class Scenes
 		Build.Add<PlayAnimationOnButton>(replay);
 	}
 
-	// The race's pause and quit, the music ducked under the time-out one-shot, click sounds, cars kept awake.
+	// In a race: pause (unless built) with its label hidden at first, quit, chase-view badge, ducked music, clicks, cars awake.
 	static void MenusInRace(RaceParts r)
 	{
-		SetClockLockedOnButton pause = Build.Button<SetClockLockedOnButton>("pause", r.gui, new Vector3(180, 90, 0), "pause");
-		pause.newLock = true;
-		MoveCameraOnButtonAction show = Build.Add<MoveCameraOnButtonAction>(pause.gameObject);
-		show.target = r.guiCamera.gameObject;
-		show.newTransform = r.pauseScreen;
-		pause.transform.FindChild("pause_label").gameObject.AddComponent<HidePauseAtStartOfRace>();
-		LoadSceneOnButtonAction quit = Build.Button<LoadSceneOnButtonAction>("quit", r.pauseScreen, new Vector3(0, -50, 10), "quit");
+		Transform pause = r.gui.FindChild("pause");
+		if (pause == null)
+		{
+			SetClockLockedOnButton lockOn = Build.Button<SetClockLockedOnButton>("pause", r.gui, new Vector3(200, 90, 0), "pause");
+			lockOn.newLock = true;
+			MoveCameraOnButtonAction show = Build.Add<MoveCameraOnButtonAction>(lockOn.gameObject);
+			show.target = r.guiCamera.gameObject;
+			show.newTransform = r.pauseScreen;
+			pause = lockOn.transform;
+		}
+		pause.FindChild("pause_label").gameObject.AddComponent<HidePauseAtStartOfRace>();
+		GameObject views = Build.Obj("views", r.gui, Vector3.zero);
+		SyncActivationWithPlayerPrefsInt chase = views.AddComponent<SyncActivationWithPlayerPrefsInt>();
+		chase.key = CameraKey;
+		chase.targets = new[] { Build.Text("chase_view", views.transform, new Vector3(-200, 100, 0), "chase view").gameObject };
+		LoadSceneOnButtonAction quit = Build.Button<LoadSceneOnButtonAction>("quit", r.pauseScreen, new Vector3(0, -130, 10), "quit");
 		quit.scene = "Menu";
 		quit.screen = "fade";
 		Build.Add<SetClockLockedOnButton>(quit.gameObject).newLock = false;
