@@ -160,7 +160,7 @@ public static partial class Scenes
 		back.hideables = new[] { new NextPageOnButtonAction.Hideable { target = more, hideOnPage = -1 } };
 		Build.Text("showroom_title", room, new Vector3(0, 130, 0), "showroom").gameObject.AddComponent<RepositionHorizontally>();
 
-		GameObject car = Build.Box("showcar", room, new Vector3(0, 40, 0), new Vector3(120, 40, 40));
+		GameObject car = Build.Box("showcar", room, new Vector3(0, 40, 0), new Vector3(120, 40, 1));
 		car.AddComponent<SpinToWin>().rotationPerSecond = new Vector3(0, 30, 0);
 		car.AddComponent<SetColourOnStart>().colour = Color.red;
 		car.AddComponent<UniformScale>();
