@@ -27,6 +27,7 @@ public static partial class Scenes
 		return play;
 	}
 
+	// Sets the event an action script answers, as the editor did (its default, clicked, is never raised).
 	static T On<T>(T action, ClickedEvent type) where T : MonoBehaviour
 	{
 		action.GetType().GetField("action").SetValue(action, type);
