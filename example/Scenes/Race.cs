@@ -86,6 +86,7 @@ public static partial class Scenes
 		CullHandler cull = Build.Add<CullHandler>(root);
 		cull.path = path;
 		cull.cullableMeshes = new MeshRenderer[0];
+		TrackBehaviours(track, name);
 		return track;
 	}
 
@@ -180,6 +181,7 @@ public static partial class Scenes
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
 			}
 		}
+		CarBehaviours(go, player, model);
 		return go;
 	}
 
@@ -297,6 +299,7 @@ public static partial class Scenes
 		r.loseFocus = Build.Obj("lose_focus", r.root.transform, Vector3.zero).AddComponent<SinglePlayerRaceLoseFocusPolicy>();
 		r.loseFocus.sourceCamera = r.guiCamera.transform;
 		r.loseFocus.newTransform = r.pauseScreen;
+		Driving(r);
 		return r;
 	}
 

@@ -1,0 +1,84 @@
+// The player drives (issue 4): the options' control scheme and tilt sensitivity, the race's control extras, and a
+// dashboard that says in words what the race camera shows (the phone draws nothing).
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// The options page's control parts; the page shows the chosen scheme and keeps a tilt controller to sync.
+	public static void DrivingOptions(Transform page)
+	{
+		GameObject preview = Build.Obj("controls_preview", page, new Vector3(0, -125, 0));
+		SyncControllerType sync = preview.AddComponent<SyncControllerType>();
+		sync.scheme = new Melrera.PlayerPrefsInt { keyname = SchemeKey };
+		sync.controlTypes = new[] { Build.Text("tilt_preview", preview.transform, Vector3.zero, "tilt the phone to steer").gameObject, Build.Text("wheel_preview", preview.transform, Vector3.zero, "steer with the wheel or arrows").gameObject };
+		AccelerometerControls tilt = preview.AddComponent<AccelerometerControls>();
+		tilt.sensitivity = new Melrera.PlayerPrefsFloat { keyname = SensitivityKey, defaultValue = 0.5f };
+		tilt.chaseCamera = Build.Obj("preview_chase", preview.transform, Vector3.zero).AddComponent<ChaseCamera>();
+		ControlOptions(page, sync, tilt, 0);
+	}
+
+	// The scheme radial (tilt / wheel) and the sensitivity slider, syncing `sync` and `tilt`.
+	static void ControlOptions(Transform page, SyncControllerType sync, AccelerometerControls tilt, float z)
+	{
+		GameObject radial = Build.Obj("scheme", page, new Vector3(0, -40, z));
+		BSGUIRadialButtons buttons = radial.AddComponent<BSGUIRadialButtons>();
+		string[] names = { "tilt_scheme", "wheel_scheme" };
+		buttons.options = new BSGUIRadialButtons.Option[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject b = Build.Box(names[i], radial.transform, new Vector3(120 * i - 60, 0, 0), new Vector3(100, 30, 1));
+			Build.Text(names[i] + "_label", b.transform, Vector3.back, names[i].Replace("_scheme", ""));
+			buttons.options[i] = new BSGUIRadialButtons.Option { clickable = Build.Add<Clickable>(b), selected = Build.Text(names[i] + "_chosen", b.transform, new Vector3(0, -20, -1), "chosen").gameObject };
+		}
+		buttons.Value = PlayerPrefs.GetInt(SchemeKey, 0);
+		SyncControllerFromRadial fromRadial = Build.Add<SyncControllerFromRadial>(radial);
+		fromRadial.sync = sync;
+		GameObject bar = Build.Box("sensitivity", page, new Vector3(0, -85, z), new Vector3(200, 20, 1));
+		Build.Text("sensitivity_label", bar.transform, new Vector3(-150, 0, -1), "tilt");
+		Build.Add<Clickable>(bar);
+		BSGUIStraightSlider slider = Build.Add<BSGUIStraightSlider>(bar);
+		slider.start = Build.Obj("slider_start", bar.transform, new Vector3(-100, 0, 0)).transform;
+		slider.end = Build.Obj("slider_end", bar.transform, new Vector3(100, 0, 0)).transform;
+		slider.knob = Build.Text("knob", bar.transform, Vector3.back, "|").transform;
+		slider.percentageAlong = PlayerPrefs.GetFloat(SensitivityKey, 0.5f);
+		Build.Add<SyncSensitivityFromSlider>(bar).accelerometer = tilt;
+	}
+
+	// The race's extras: the dashboard, the options on the pause screen, the camera's draw distance.
+	public static void Driving(RaceParts r)
+	{
+		Dashboard d = Build.Obj("dashboard", r.gui, new Vector3(0, -100, 0)).AddComponent<Dashboard>();
+		d.cams = r.toggleCam;
+		d.tilt = r.accelerometer;
+		d.text = Build.Text("car", d.transform, Vector3.zero, "");
+		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
+		ControlOptions(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, 10);
+		r.mainCamera.gameObject.AddComponent<PlatformSpecificDrawDistance>();
+	}
+}
+
+// What the race camera shows of the player's car, and the world it drives in, as two lines of text.
+public class Dashboard : MonoBehaviour
+{
+	public static readonly string[] Views = { "far chase", "chase", "bonnet", "bumper" };
+	public ToggleCam cams;
+	public AccelerometerControls tilt;
+	public TextMesh text, world;
+	static readonly FieldInfo scale = typeof(AccelerometerControls).GetField("accelerometerScale", BindingFlags.NonPublic | BindingFlags.Instance);
+
+	public void Update()
+	{
+		CarV3 car = cams.chase.car as CarV3;
+		if (car == null)
+		{
+			return;
+		}
+		text.text = string.Format(CultureInfo.InvariantCulture, "{0:0} mph heading {1:0} steer {2:0.00} {3}{4}, {5} view, {6} controls, tilt scale {7:0.00}",
+			car.SpeedForwards * BaseCar.mpsToMph, car.transform.eulerAngles.y, car.Steer, car.OnGrass ? "on grass" : "on tarmac", car.OnFloor ? "" : " (airborne)",
+			Dashboard.Views[cams.current.Value], tilt.gameObject.active ? "tilt" : "wheel", scale.GetValue(tilt));
+		world.text = string.Format(CultureInfo.InvariantCulture, "drag {0:0.####} angular drag {1:0.##} mass {2:0} gravity {3:0.#} upright {4:0.00}",
+			car.body.drag, car.body.angularDrag, car.body.mass, Physics.gravity.y, Vector3.Dot(car.transform.up, Vector3.up));
+	}
+}

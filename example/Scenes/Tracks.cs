@@ -1,0 +1,181 @@
+// The tracks' own behaviours (issue 10): handlers, zones, markers, the numbered grid, culled scenery, and the cars' scripts.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public const int GridSlots = 20, Scenery = 8, CullRegions = 4;
+	// Trigger zones along the path: name, tag the cars' scripts test, fraction of the path, zone script (or none).
+	static readonly string[][] Zones =
+	{
+		new[] { "drift_zone", "DriftZone", "0.05", "" },
+		new[] { "drift_zone_mid", "DriftZoneMid", "0.15", "" },
+		new[] { "gravity_zone", "GravityPlayerOnly", "0.25", "" },
+		new[] { "gravity_zone_med", "GravityMedCar", "0.35", "" },
+		new[] { "mass_zone", "MassZone", "0.45", "" },
+		new[] { "downforce_zone", "Untagged", "0.55", "DOWNFORCE" },
+		new[] { "gravity_push_zone", "Untagged", "0.65", "Gravity" },
+		new[] { "gravity2_zone", "Untagged", "0.75", "GRAVITY2" },
+	};
+	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script").
+	static readonly Dictionary<string, string[]> TrackExtras = new Dictionary<string, string[]>
+	{
+		{ "oval", new[] { "8:AMove8" } },
+		{ "alpine", new[] { "Alpine", "8:AMove8", "18:AztecForwardsMoveCarMed", "19:MoveAztecStingerAI1", "20:MoveAztecStingerAI2" } },
+	};
+
+	// What the editor put on a track scene beside its path and grid: called by Track(name). The grid's slots are numbered as
+	// the original's 20-car grid; the example fills the first GridSize (the world builders cap the AI by gridPositions).
+	public static void TrackBehaviours(TrackData track, string name)
+	{
+		GameObject root = track.gameObject;
+		root.AddComponent<SlowDownOnGrass>();
+		root.AddComponent<SelfRightMechanism>();
+		root.AddComponent<Skyshape>().fogColour = new Color(0.7f, 0.8f, 0.9f, 1);
+		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		SmoothedPath path = track.path;
+		Vector3 at = Vector3.zero, ahead;
+		List<Transform> slots = new List<Transform>(track.gridPositions);
+		for (int i = slots.Count; i < GridSlots; i++)
+		{
+			float back = path.Length - 8 - 5 * i;
+			at = path.PositionAtDistanceAlong(back, ref cache);
+			ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
+			Transform slot = Build.Obj("", root.transform, Vector3.zero).transform;
+			slot.position = at + Vector3.Cross(Vector3.up, ahead - at).normalized * (i % 2 == 0 ? 3 : -3);
+			slot.LookAt(slot.position + ahead - at);
+			slots.Add(slot);
+		}
+		for (int i = 0; i < slots.Count; i++)
+		{
+			slots[i].name = (i + 1).ToString();
+		}
+		foreach (string extra in TrackExtras[name])
+		{
+			string[] s = extra.Split(':');
+			if (s.Length == 1)
+			{
+				Build.Obj(s[0], root.transform, Vector3.zero);
+			}
+			else
+			{
+				slots[int.Parse(s[0]) - 1].gameObject.AddComponent(s[1]);
+			}
+		}
+		foreach (string swap in new[] { "CarSwap12", "CarSwap15", "CarSwap19" })
+		{
+			root.AddComponent(swap);
+		}
+		foreach (Transform t in root.transform)
+		{
+			if (t.gameObject.layer == WallLayer)
+			{
+				t.gameObject.tag = "wall";
+				t.gameObject.AddComponent<WallColliderIfHardCar>();
+			}
+		}
+		foreach (string[] z in Zones)
+		{
+			Vector3 p = path.PositionAtDistanceAlong(path.Length * float.Parse(z[2], System.Globalization.CultureInfo.InvariantCulture), ref cache);
+			GameObject zone = Build.Obj(z[0], root.transform, Vector3.zero);
+			zone.transform.position = p + Vector3.up * 3;
+			BoxCollider box = zone.AddComponent<BoxCollider>();
+			box.size = new Vector3(16, 5.8f, 16);
+			box.isTrigger = true;
+			zone.tag = z[1];
+			if (z[3] != "")
+			{
+				zone.AddComponent(z[3]);
+			}
+		}
+		CullScenery(root.GetComponent<CullHandler>(), path, root.transform);
+	}
+
+	// Scenery beside the track, switched on only while the player is in a region (a stretch of the path) that holds it.
+	static void CullScenery(CullHandler cull, SmoothedPath path, Transform root)
+	{
+		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		cull.cullableMeshes = Enumerable.Range(0, Scenery).Select(i =>
+		{
+			Vector3 p = path.PositionAtDistanceAlong(path.Length * (i + 0.5f) / Scenery, ref cache), q = path.PositionAtDistanceAlong(path.Length * (i + 0.5f) / Scenery + 1, ref cache);
+			GameObject tree = Build.Obj("scenery" + i, root, Vector3.zero);
+			tree.transform.position = p + Vector3.Cross(Vector3.up, q - p).normalized * 22 + Vector3.up * 2;
+			tree.transform.localScale = new Vector3(4, 4, 4);
+			MeshRenderer mesh = tree.AddComponent<MeshRenderer>();
+			mesh.material = new Material();
+			return mesh;
+		}).ToArray();
+		for (int k = 0; k < CullRegions; k++)
+		{
+			CullRegion region = Build.Obj("cull_region" + k, cull.transform, Vector3.zero).AddComponent<CullRegion>();
+			region.path = path;
+			region.range = new Mathfx.Range(path.Length * k / CullRegions, path.Length * (k + 1) / CullRegions);
+			// The editor's bake (CalculateBounds): the stretch's bounds, 10 m padding, -5..20 high.
+			Bounds b = new Bounds(path.PositionAtDistanceAlong(region.range.min, ref cache), Vector3.zero);
+			for (int i = 1; i <= 10; i++)
+			{
+				b.Encapsulate(path.PositionAtDistanceAlong(Mathf.Lerp(region.range.min, region.range.max, i / 10f), ref cache));
+			}
+			b.min = new Vector3(b.min.x - 10, -5, b.min.z - 10);
+			b.max = new Vector3(b.max.x + 10, 20, b.max.z + 10);
+			region.center = b.center;
+			region.size = b.size;
+			region.FindMeshes(cull.cullableMeshes);
+			cull.regions.Add(region);
+		}
+	}
+
+	// The scripts on a car prefab: zones' reactions, balancing, bob animations, spin and flip guards, its markers.
+	public static void CarBehaviours(GameObject car, bool player, int model)
+	{
+		Animation anim = car.GetComponent<Animation>();
+		anim.AddClip(player ? "PlayerCarBob" : "CarBob", 1);
+		car.AddComponent<AntiFlip>();
+		// The mass the mass-zone scripts start the car with, on the prefab too, so CarV3's inertia matches it.
+		car.GetComponent<Rigidbody>().mass = player ? 1500 : 25000;
+		Turning(car, 24);
+		if (player)
+		{
+			car.AddComponent<PlayerCarBob>();
+			car.AddComponent<PlayerMassZone>();
+			car.AddComponent<GravityPlayerOnly>();
+			if (model == 1)
+			{
+				Build.Obj("dukes", car.transform, Vector3.zero);
+				car.AddComponent<GravityMediumCar>();
+			}
+			if (model == 2)
+			{
+				car.AddComponent<DragChangeHardCar>();
+				Turning(car, 12.5f);
+				return;
+			}
+		}
+		else
+		{
+			car.AddComponent<AICarBobAnim>();
+			car.AddComponent<AIMassZone>();
+			car.AddComponent<DifficultyBalancing>();
+			car.AddComponent<MoveAICarOnStart>();
+			car.AddComponent<AISpinPrevent>();
+			BoxCollider guard = Build.Obj("spin_guard", car.transform, new Vector3(0, 0.7f, 0)).AddComponent<BoxCollider>();
+			guard.size = new Vector3(2.6f, 1, 4.6f);
+			guard.isTrigger = true;
+		}
+		car.AddComponent<DragChange>();
+	}
+
+	// The turning drag the drift zones restore, and the steer scale that keeps the car's turn (the drag slows each step's spin).
+	static void Turning(GameObject car, float angularDrag)
+	{
+		car.GetComponent<Rigidbody>().angularDrag = angularDrag;
+		car.GetComponent<CarV3>().SteerScale = 1 / (1 - angularDrag * Time.fixedDeltaTime);
+	}
+
+	// The career race's marker, which the tracks' grid and HUD scripts look for.
+	public static void CareerMarkers(RaceParts r)
+	{
+		Build.Obj("career1", r.root.transform, Vector3.zero);
+	}
+}
