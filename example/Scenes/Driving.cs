@@ -54,6 +54,13 @@ public static partial class Scenes
 		d.tilt = r.accelerometer;
 		d.text = Build.Text("car", d.transform, Vector3.zero, "");
 		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
+		MoveCameraOnButtonAction pause = Build.Button<MoveCameraOnButtonAction>("pause", r.gui, new Vector3(200, 90, 0), "pause");
+		pause.target = r.guiCamera.gameObject;
+		pause.newTransform = r.pauseScreen;
+		Build.Add<SetClockLockedOnButton>(pause.gameObject).newLock = true;
+		pause.gameObject.AddComponent<HidePauseAtStartOfRace>();
+		pause.gameObject.AddComponent<MovePauseResetIf15AI>();
+		r.hud.position.gameObject.AddComponent<MovePositionIf15AI>();
 		ControlOptions(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, 10);
 		r.mainCamera.gameObject.AddComponent<PlatformSpecificDrawDistance>();
 	}

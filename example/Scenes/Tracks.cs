@@ -134,6 +134,7 @@ public static partial class Scenes
 		car.AddComponent<AntiFlip>();
 		// The mass the mass-zone scripts start the car with, on the prefab too, so CarV3's inertia matches it.
 		car.GetComponent<Rigidbody>().mass = player ? 1500 : 25000;
+		car.GetComponent<Rigidbody>().drag = 0.1f;
 		Turning(car, 24);
 		if (player)
 		{

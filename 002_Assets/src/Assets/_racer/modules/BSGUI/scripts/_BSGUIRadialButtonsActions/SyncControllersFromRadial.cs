@@ -28,6 +28,7 @@ public class SyncControllerFromRadial : MonoBehaviour
 	}
 	void HandleRadialselectionChanged (BSGUIRadialButtons sender, int newValue)
 	{
+		sync.scheme.Value = newValue;
 		StartCoroutine(DelayedSync());
 	}
 	

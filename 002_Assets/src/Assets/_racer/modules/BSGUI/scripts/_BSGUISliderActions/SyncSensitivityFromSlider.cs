@@ -28,6 +28,7 @@ public class SyncSensitivityFromSlider : MonoBehaviour
 	}
 	void HandleSliderchanged (BSGUIStraightSlider sender, float oldPercentageAlong, float percentageAlong)
 	{
+		accelerometer.sensitivity.Value = percentageAlong;
 		StartCoroutine(DelayedSync());
 	}
 	
