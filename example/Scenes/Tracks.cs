@@ -71,7 +71,6 @@ public static partial class Scenes
 		{
 			if (t.gameObject.layer == WallLayer)
 			{
-				t.gameObject.tag = "wall";
 				t.gameObject.AddComponent<WallColliderIfHardCar>();
 			}
 		}
