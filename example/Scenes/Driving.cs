@@ -1,28 +1,29 @@
 // The player drives (issue 4): the options' control scheme and tilt sensitivity, the race's control extras, and a
 // dashboard that says in words what the race camera shows (the phone draws nothing).
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	// The options page's control parts; the page shows the chosen scheme and keeps a tilt controller to sync.
-	public static void DrivingOptions(Transform page)
+	// The options page's controls tab; the page shows the chosen scheme and keeps a tilt controller to sync.
+	static partial void ControlOptions(Transform page)
 	{
-		GameObject preview = Build.Obj("controls_preview", page, new Vector3(0, -125, 0));
+		GameObject preview = Build.Obj("controls_preview", page, new Vector3(0, -50, 0));
 		SyncControllerType sync = preview.AddComponent<SyncControllerType>();
 		sync.scheme = new Melrera.PlayerPrefsInt { keyname = SchemeKey };
 		sync.controlTypes = new[] { Build.Text("tilt_preview", preview.transform, Vector3.zero, "tilt the phone to steer").gameObject, Build.Text("wheel_preview", preview.transform, Vector3.zero, "steer with the wheel or arrows").gameObject };
 		AccelerometerControls tilt = preview.AddComponent<AccelerometerControls>();
 		tilt.sensitivity = new Melrera.PlayerPrefsFloat { keyname = SensitivityKey, defaultValue = 0.5f };
 		tilt.chaseCamera = Build.Obj("preview_chase", preview.transform, Vector3.zero).AddComponent<ChaseCamera>();
-		ControlOptions(page, sync, tilt, 0);
+		SchemeAndSensitivity(page, sync, tilt, new Vector3(0, 40, 0));
 	}
 
-	// The scheme radial (tilt / wheel) and the sensitivity slider, syncing `sync` and `tilt`.
-	static void ControlOptions(Transform page, SyncControllerType sync, AccelerometerControls tilt, float z)
+	// The scheme radial (tilt / wheel) at `at` and the sensitivity slider below it, syncing `sync` and `tilt`.
+	static void SchemeAndSensitivity(Transform page, SyncControllerType sync, AccelerometerControls tilt, Vector3 at)
 	{
-		GameObject radial = Build.Obj("scheme", page, new Vector3(0, -40, z));
+		GameObject radial = Build.Obj("scheme", page, at);
 		BSGUIRadialButtons buttons = radial.AddComponent<BSGUIRadialButtons>();
 		string[] names = { "tilt_scheme", "wheel_scheme" };
 		buttons.options = new BSGUIRadialButtons.Option[names.Length];
@@ -35,7 +36,7 @@ public static partial class Scenes
 		buttons.Value = PlayerPrefs.GetInt(SchemeKey, 0);
 		SyncControllerFromRadial fromRadial = Build.Add<SyncControllerFromRadial>(radial);
 		fromRadial.sync = sync;
-		GameObject bar = Build.Box("sensitivity", page, new Vector3(0, -85, z), new Vector3(200, 20, 1));
+		GameObject bar = Build.Box("sensitivity", page, at + new Vector3(0, -45, 0), new Vector3(200, 20, 1));
 		Build.Text("sensitivity_label", bar.transform, new Vector3(-150, 0, -1), "tilt");
 		Build.Add<Clickable>(bar);
 		BSGUIStraightSlider slider = Build.Add<BSGUIStraightSlider>(bar);
@@ -46,22 +47,17 @@ public static partial class Scenes
 		Build.Add<SyncSensitivityFromSlider>(bar).accelerometer = tilt;
 	}
 
-	// The race's extras: the dashboard, the options on the pause screen, the camera's draw distance.
-	public static void Driving(RaceParts r)
+	// The race's extras: the dashboard, the options on the pause screen, the HUD's career moves, the camera's draw distance.
+	static void Driving(RaceParts r)
 	{
 		Dashboard d = Build.Obj("dashboard", r.gui, new Vector3(0, -100, 0)).AddComponent<Dashboard>();
 		d.cams = r.toggleCam;
 		d.tilt = r.accelerometer;
 		d.text = Build.Text("car", d.transform, Vector3.zero, "");
 		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
-		MoveCameraOnButtonAction pause = Build.Button<MoveCameraOnButtonAction>("pause", r.gui, new Vector3(200, 90, 0), "pause");
-		pause.target = r.guiCamera.gameObject;
-		pause.newTransform = r.pauseScreen;
-		Build.Add<SetClockLockedOnButton>(pause.gameObject).newLock = true;
-		pause.gameObject.AddComponent<HidePauseAtStartOfRace>();
-		pause.gameObject.AddComponent<MovePauseResetIf15AI>();
+		r.gui.FindChild("pause").gameObject.AddComponent<MovePauseResetIf15AI>();
 		r.hud.position.gameObject.AddComponent<MovePositionIf15AI>();
-		ControlOptions(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, 10);
+		SchemeAndSensitivity(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, new Vector3(0, -95, 10));
 		r.mainCamera.gameObject.AddComponent<PlatformSpecificDrawDistance>();
 	}
 }
@@ -82,10 +78,12 @@ public class Dashboard : MonoBehaviour
 		{
 			return;
 		}
-		text.text = string.Format(CultureInfo.InvariantCulture, "{0:0} mph heading {1:0} steer {2:0.00} {3}{4}, {5} view, {6} controls, tilt scale {7:0.00}",
+		text.text = string.Format(CultureInfo.InvariantCulture, "{0:0} mph heading {1:0} steer {2:0.00} {3}{4}, {5} view, {6}",
 			car.SpeedForwards * BaseCar.mpsToMph, car.transform.eulerAngles.y, car.Steer, car.OnGrass ? "on grass" : "on tarmac", car.OnFloor ? "" : " (airborne)",
-			Dashboard.Views[cams.current.Value], tilt.gameObject.active ? "tilt" : "wheel", scale.GetValue(tilt));
-		world.text = string.Format(CultureInfo.InvariantCulture, "drag {0:0.####} angular drag {1:0.##} mass {2:0} gravity {3:0.#} upright {4:0.00}",
-			car.body.drag, car.body.angularDrag, car.body.mass, Physics.gravity.y, Vector3.Dot(car.transform.up, Vector3.up));
+			Views[cams.current.Value], tilt.gameObject.active ? string.Format(CultureInfo.InvariantCulture, "tilt controls, tilt scale {0:0.00}", scale.GetValue(tilt)) : "wheel controls");
+		CullHandler cull = FindObjectOfType(typeof(CullHandler)) as CullHandler;
+		world.text = string.Format(CultureInfo.InvariantCulture, "drag {0:0.####} angular drag {1:0.##} mass {2:0} gravity {3:0.#} upright {4:0.00}, scenery shown {5}",
+			car.body.drag, car.body.angularDrag, car.body.mass, Physics.gravity.y, Vector3.Dot(car.transform.up, Vector3.up),
+			cull == null ? "" : string.Join(" ", cull.cullableMeshes.Where(m => m.enabled).Select(m => m.name.Replace("scenery", ""))));
 	}
 }

@@ -95,11 +95,12 @@ public static partial class Scenes
 	static void CullScenery(CullHandler cull, SmoothedPath path, Transform root)
 	{
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		cull.padding = 100;
 		cull.cullableMeshes = Enumerable.Range(0, Scenery).Select(i =>
 		{
 			Vector3 p = path.PositionAtDistanceAlong(path.Length * (i + 0.5f) / Scenery, ref cache), q = path.PositionAtDistanceAlong(path.Length * (i + 0.5f) / Scenery + 1, ref cache);
 			GameObject tree = Build.Obj("scenery" + i, root, Vector3.zero);
-			tree.transform.position = p + Vector3.Cross(Vector3.up, q - p).normalized * 22 + Vector3.up * 2;
+			tree.transform.position = p + Vector3.Cross(Vector3.up, q - p).normalized * 12 + Vector3.up * 2;
 			tree.transform.localScale = new Vector3(4, 4, 4);
 			MeshRenderer mesh = tree.AddComponent<MeshRenderer>();
 			mesh.material = new Material();
@@ -110,14 +111,15 @@ public static partial class Scenes
 			CullRegion region = Build.Obj("cull_region" + k, cull.transform, Vector3.zero).AddComponent<CullRegion>();
 			region.path = path;
 			region.range = new Mathfx.Range(path.Length * k / CullRegions, path.Length * (k + 1) / CullRegions);
-			// The editor's bake (CalculateBounds): the stretch's bounds, 10 m padding, -5..20 high.
+			// The editor's bake (CalculateBounds): the stretch's bounds, a tenth of the handler's padding around, -5..20 high.
 			Bounds b = new Bounds(path.PositionAtDistanceAlong(region.range.min, ref cache), Vector3.zero);
 			for (int i = 1; i <= 10; i++)
 			{
 				b.Encapsulate(path.PositionAtDistanceAlong(Mathf.Lerp(region.range.min, region.range.max, i / 10f), ref cache));
 			}
-			b.min = new Vector3(b.min.x - 10, -5, b.min.z - 10);
-			b.max = new Vector3(b.max.x + 10, 20, b.max.z + 10);
+			float pad = cull.padding * 0.1f;
+			b.min = new Vector3(b.min.x - pad, -5, b.min.z - pad);
+			b.max = new Vector3(b.max.x + pad, 20, b.max.z + pad);
 			region.center = b.center;
 			region.size = b.size;
 			region.FindMeshes(cull.cullableMeshes);
