@@ -12,7 +12,7 @@ public class DrivingTests
 
 	// The single-player race on oval with `ai` opponents from the garage's start button (of a fresh Menu unless `fresh` is
 	// false), run to the green light.
-	static CarV3 Race(int ai, bool fresh = true)
+	internal static CarV3 Race(int ai, bool fresh = true)
 	{
 		if (fresh)
 		{
@@ -125,7 +125,7 @@ public class DrivingTests
 	}
 
 	// Puts `car` at rest on the path at `distance`, `across` metres to its right.
-	static void Place(CarV3 car, float distance, float across)
+	internal static void Place(CarV3 car, float distance, float across)
 	{
 		SmoothedPath path = TrackData.Instance.path;
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();

@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	public const int GridSlots = 20, Scenery = 8, CullRegions = 4;
 	// Trigger zones along the path: name, tag the cars' scripts test, fraction of the path, zone script (or none).
-	static readonly string[][] Zones =
+	public static readonly string[][] Zones =
 	{
 		new[] { "drift_zone", "DriftZone", "0.05", "" },
 		new[] { "drift_zone_mid", "DriftZoneMid", "0.15", "" },
@@ -127,16 +127,14 @@ public static partial class Scenes
 		}
 	}
 
-	// The scripts on a car prefab: zones' reactions, balancing, bob animations, spin and flip guards, its markers.
+	// The scripts on a car prefab: the player's react to the zones for the player, the AI's balance the AI against the
+	// player's car (its marker) and turn by the drift zones (the goliath model by the hard car's).
 	public static void CarBehaviours(GameObject car, bool player, int model)
 	{
-		Animation anim = car.GetComponent<Animation>();
-		anim.AddClip(player ? "PlayerCarBob" : "CarBob", 1);
+		car.GetComponent<Animation>().AddClip(player ? "PlayerCarBob" : "CarBob", 1);
 		car.AddComponent<AntiFlip>();
 		// The mass the mass-zone scripts start the car with, on the prefab too, so CarV3's inertia matches it.
 		car.GetComponent<Rigidbody>().mass = player ? 1500 : 25000;
-		car.GetComponent<Rigidbody>().drag = 0.1f;
-		Turning(car, 24);
 		if (player)
 		{
 			car.AddComponent<PlayerCarBob>();
@@ -147,25 +145,26 @@ public static partial class Scenes
 				Build.Obj("dukes", car.transform, Vector3.zero);
 				car.AddComponent<GravityMediumCar>();
 			}
-			if (model == 2)
-			{
-				car.AddComponent<DragChangeHardCar>();
-				Turning(car, 12.5f);
-				return;
-			}
+			return;
+		}
+		car.AddComponent<AICarBobAnim>();
+		car.AddComponent<AIMassZone>();
+		car.AddComponent<DifficultyBalancing>();
+		car.AddComponent<MoveAICarOnStart>();
+		car.AddComponent<AISpinPrevent>();
+		BoxCollider guard = Build.Obj("spin_guard", car.transform, new Vector3(0, 0.7f, 0)).AddComponent<BoxCollider>();
+		guard.size = new Vector3(2.6f, 1, 4.6f);
+		guard.isTrigger = true;
+		if (model == 2)
+		{
+			car.AddComponent<DragChangeHardCar>();
+			Turning(car, 12.5f);
 		}
 		else
 		{
-			car.AddComponent<AICarBobAnim>();
-			car.AddComponent<AIMassZone>();
-			car.AddComponent<DifficultyBalancing>();
-			car.AddComponent<MoveAICarOnStart>();
-			car.AddComponent<AISpinPrevent>();
-			BoxCollider guard = Build.Obj("spin_guard", car.transform, new Vector3(0, 0.7f, 0)).AddComponent<BoxCollider>();
-			guard.size = new Vector3(2.6f, 1, 4.6f);
-			guard.isTrigger = true;
+			car.AddComponent<DragChange>();
+			Turning(car, 24);
 		}
-		car.AddComponent<DragChange>();
 	}
 
 	// The turning drag the drift zones restore, and the steer scale that keeps the car's turn (the drag slows each step's spin).

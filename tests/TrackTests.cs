@@ -1,0 +1,104 @@
+// The tracks' own behaviours (issue 10): a car through a drift zone and a gravity zone in the race, then the rules:
+// DifficultyBalancing's drag by track and car marker, CarSwap's exchange of grid places, the cull handler's counting.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class TrackTests
+{
+	[Fact]
+	public void ACarThroughADriftZoneAndAGravityZoneHasItsTurningDragAndTheGravityChangedAndRestored()
+	{
+		DrivingTests.Race(1);
+		CarV3 car = System.Linq.Enumerable.First(TrackData.Instance.Cars, c => !c.isPlayer);
+		float length = TrackData.Instance.path.Length, turning = car.body.angularDrag;
+		foreach (string zone in new[] { "drift_zone", "gravity2_zone" })
+		{
+			float at = length * float.Parse(Array.Find(Scenes.Zones, z => z[0] == zone)[2], System.Globalization.CultureInfo.InvariantCulture);
+			DrivingTests.Place(car, at - 12, 0);
+			float least = car.body.angularDrag, most = Physics.gravity.y;
+			for (int i = 0; i < 150 && !(zone == "drift_zone" ? least < turning && car.body.angularDrag == turning : most < -20 && Physics.gravity.y == -20); i++)
+			{
+				Host.Frame();
+				least = Mathf.Min(least, car.body.angularDrag);
+				most = Mathf.Min(most, Physics.gravity.y);
+			}
+			if (zone == "drift_zone")
+			{
+				Assert.Equal(0.4f, least);
+				Assert.Equal(turning, car.body.angularDrag);
+			}
+			else
+			{
+				Assert.Equal(-200, most);
+				Assert.Equal(-20, Physics.gravity.y);
+			}
+		}
+	}
+
+	// A scene of the named objects, `T` on the last one; it runs `seconds`.
+	static T Scene<T>(float seconds, params string[] names) where T : Component
+	{
+		T added = null;
+		Host.RegisterScene("test_" + typeof(T).Name, () =>
+		{
+			GameObject go = null;
+			for (int i = 0; i < names.Length; i++)
+			{
+				go = Build.Obj(names[i], null, new Vector3(0, 0, 10 * i));
+			}
+			go.AddComponent<Rigidbody>().useGravity = false;
+			added = go.AddComponent<T>();
+		});
+		Game.Start("test_" + typeof(T).Name);
+		Host.RunSeconds(seconds);
+		return added;
+	}
+
+	[Theory]
+	[InlineData("OVF", "goliathsingle", 0.1037f)]
+	[InlineData("OVF", "STIN", 0.1f)]
+	[InlineData("SWR2", "STIN", 0.1017f)]
+	[InlineData("NEON", "dukesingle", 0.0985f)]
+	[InlineData("Metro", "STIN", 0f)]
+	public void DifficultyBalancingSetsTheDragByTrackAndCar(string track, string car, float drag)
+	{
+		Assert.Equal(0, Scene<DifficultyBalancing>(0.5f, track, car, "ai").rigidbody.drag);
+		Host.RunSeconds(0.6f);
+		Assert.Equal(drag, Find("ai").GetComponent<Rigidbody>().drag);
+	}
+
+	static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void CarSwapExchangesTwoGridPlacesInACareerRace(bool career)
+	{
+		Scene<CarSwap12>(0.1f, career ? "career1" : "single", "8", "12", "swap");
+		Assert.Equal(career ? 20 : 10, Find("8").transform.position.z);
+		Assert.Equal(career ? 10 : 20, Find("12").transform.position.z);
+	}
+
+	[Fact]
+	public void CullHandlerShowsAMeshWhileAnyRegionHoldingItHoldsThePlayer()
+	{
+		CullHandler cull = Scene<CullHandler>(0, "cull");
+		MeshRenderer mesh = cull.gameObject.AddComponent<MeshRenderer>();
+		cull.cullableMeshes = new[] { mesh };
+		cull.Begin();
+		Assert.False(mesh.enabled);
+		cull.AddRef(mesh);
+		cull.AddRef(mesh);
+		cull.SubRef(mesh);
+		Assert.True(mesh.enabled);
+		cull.SubRef(mesh);
+		Assert.False(mesh.enabled);
+		cull.SubRef(mesh);
+		cull.AddRef(mesh);
+		Assert.True(mesh.enabled);
+	}
+}
