@@ -6,7 +6,7 @@ using Melrera;
 public static partial class Scenes
 {
 	static readonly string[] Volumes = { "master", "effects", "engine", "music" };
-	static partial void ControlOptions(Transform page);
+	static partial void ControlsTab(Transform page);
 
 	static partial void RegisterMenus()
 	{
@@ -27,13 +27,14 @@ public static partial class Scenes
 		return play;
 	}
 
+	// Sets the event an action script answers, as the editor did (its default, clicked, is never raised).
 	static T On<T>(T action, ClickedEvent type) where T : MonoBehaviour
 	{
 		action.GetType().GetField("action").SetValue(action, type);
 		return action;
 	}
 
-	// Tabs switched by the TransitionManager: sound (a Page fading by Faders) and controls (a Page sliding by Movers).
+	// Tabs by the TransitionManager: sound (a Page with Faders), controls (a Page with Movers; the scheme re-syncs once in).
 	static partial void OptionsPage(Transform page, Transform back)
 	{
 		Transform sound = Build.Obj("sound", page, Vector3.zero).transform;
@@ -42,11 +43,15 @@ public static partial class Scenes
 			VolumeSlider(sound, Volumes[i], 80 - 45 * i);
 		}
 		Transform controls = Build.Obj("controls", page, Vector3.zero).transform;
-		ControlOptions(controls);
+		ControlsTab(controls);
 		TransitionManager transition = page.gameObject.AddComponent<TransitionManager>();
 		transition.pages = new[] { TabPage(sound, true), TabPage(controls, false) };
 		transition.current = transition.pages[0];
 		controls.gameObject.SetActiveRecursively(false);
+		foreach (SyncControllerType scheme in controls.GetComponentsInChildren<SyncControllerType>(true))
+		{
+			transition.pages[1].moveIn.OnMoveFinished += m => scheme.Sync();
+		}
 		for (int i = 0; i < 2; i++)
 		{
 			TransitionOnButtonAction tab = Build.Button<TransitionOnButtonAction>(transition.pages[i].name + "_tab", page, new Vector3(-40 + 110 * i, 130, 0), transition.pages[i].name);
@@ -156,7 +161,7 @@ public static partial class Scenes
 		back.hideables = new[] { new NextPageOnButtonAction.Hideable { target = more, hideOnPage = -1 } };
 		Build.Text("showroom_title", room, new Vector3(0, 130, 0), "showroom").gameObject.AddComponent<RepositionHorizontally>();
 
-		GameObject car = Build.Box("showcar", room, new Vector3(0, 40, 0), new Vector3(120, 40, 40));
+		GameObject car = Build.Box("showcar", room, new Vector3(0, 40, 0), new Vector3(120, 40, 1));
 		car.AddComponent<SpinToWin>().rotationPerSecond = new Vector3(0, 30, 0);
 		car.AddComponent<SetColourOnStart>().colour = Color.red;
 		car.AddComponent<UniformScale>();
@@ -218,7 +223,7 @@ public static partial class Scenes
 		return room;
 	}
 
-	// The credits: a roll on animation layers, tapped for a fanfare that ducks the music; two ways back to the Menu.
+	// The credits: a roll on animation layers, tapped for a fanfare that ducks the music; a Simple GUI replay; two ways back.
 	static void Credits()
 	{
 		GameObject gui = Build.Obj("gui", null, Vector3.zero);
@@ -246,18 +251,39 @@ public static partial class Scenes
 		Build.Add<Clickable>(logo);
 		On(Build.Add<SwitchSceneOnAction>(logo), ClickedEvent.released).scene = "Menu";
 		ClickSounds(gui.transform);
+		GameObject sgui = Build.Obj("credits_sgui", null, Vector3.zero);
+		sgui.AddComponent<SGUIRoot>().targetResolution = new Vector2(Screen.width, Screen.height);
+		GameObject replay = Build.Obj("replay", sgui.transform, new Vector3(400, 290, 0));
+		replay.transform.localScale = new Vector3(120, 30, 1);
+		replay.AddComponent<SGUIButton>().text = "replay";
+		replay.AddComponent<MeshRenderer>().material = Paint(Color.white);
+		replay.AddComponent<MaterialSwitcher>().materials = new[] { Paint(Color.white), Paint(Color.green) };
+		Build.Add<SwitchMaterialOnButton>(replay);
+		PlayAnimation again = replay.AddComponent<PlayAnimation>();
+		again.target = roll;
+		again.animationName = "roll";
+		Build.Add<PlayAnimationOnButton>(replay);
 	}
 
-	// The race's pause and quit, the music ducked under the time-out one-shot, click sounds, cars kept awake.
+	// In a race: pause (unless built) with its label hidden at first, quit, chase-view badge, ducked music, clicks, cars awake.
 	static void MenusInRace(RaceParts r)
 	{
-		SetClockLockedOnButton pause = Build.Button<SetClockLockedOnButton>("pause", r.gui, new Vector3(180, 90, 0), "pause");
-		pause.newLock = true;
-		MoveCameraOnButtonAction show = Build.Add<MoveCameraOnButtonAction>(pause.gameObject);
-		show.target = r.guiCamera.gameObject;
-		show.newTransform = r.pauseScreen;
-		pause.transform.FindChild("pause_label").gameObject.AddComponent<HidePauseAtStartOfRace>();
-		LoadSceneOnButtonAction quit = Build.Button<LoadSceneOnButtonAction>("quit", r.pauseScreen, new Vector3(0, -50, 10), "quit");
+		Transform pause = r.gui.FindChild("pause");
+		if (pause == null)
+		{
+			SetClockLockedOnButton lockOn = Build.Button<SetClockLockedOnButton>("pause", r.gui, new Vector3(200, 90, 0), "pause");
+			lockOn.newLock = true;
+			MoveCameraOnButtonAction show = Build.Add<MoveCameraOnButtonAction>(lockOn.gameObject);
+			show.target = r.guiCamera.gameObject;
+			show.newTransform = r.pauseScreen;
+			pause = lockOn.transform;
+		}
+		pause.FindChild("pause_label").gameObject.AddComponent<HidePauseAtStartOfRace>();
+		GameObject views = Build.Obj("views", r.gui, Vector3.zero);
+		SyncActivationWithPlayerPrefsInt chase = views.AddComponent<SyncActivationWithPlayerPrefsInt>();
+		chase.key = CameraKey;
+		chase.targets = new[] { Build.Text("chase_view", views.transform, new Vector3(-200, 100, 0), "chase view").gameObject };
+		LoadSceneOnButtonAction quit = Build.Button<LoadSceneOnButtonAction>("quit", r.pauseScreen, new Vector3(0, -130, 10), "quit");
 		quit.scene = "Menu";
 		quit.screen = "fade";
 		Build.Add<SetClockLockedOnButton>(quit.gameObject).newLock = false;
