@@ -8,7 +8,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	// The options page's controls tab; the page shows the chosen scheme and keeps a tilt controller to sync.
-	static partial void ControlOptions(Transform page)
+	static partial void ControlsTab(Transform page)
 	{
 		GameObject preview = Build.Obj("controls_preview", page, new Vector3(0, -50, 0));
 		SyncControllerType sync = preview.AddComponent<SyncControllerType>();
@@ -57,7 +57,7 @@ public static partial class Scenes
 		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
 		r.gui.FindChild("pause").gameObject.AddComponent<MovePauseResetIf15AI>();
 		r.hud.position.gameObject.AddComponent<MovePositionIf15AI>();
-		SchemeAndSensitivity(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, new Vector3(0, -95, 10));
+		SchemeAndSensitivity(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, new Vector3(0, -40, 10));
 		r.mainCamera.gameObject.AddComponent<PlatformSpecificDrawDistance>();
 	}
 }
