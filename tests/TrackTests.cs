@@ -14,7 +14,7 @@ public class TrackTests
 		float length = TrackData.Instance.path.Length, turning = car.body.angularDrag;
 		foreach (string zone in new[] { "drift_zone", "gravity2_zone" })
 		{
-			float at = length * float.Parse(Array.Find(Scenes.Zones, z => z[0] == zone)[2], System.Globalization.CultureInfo.InvariantCulture);
+			float at = length * Scenes.ZoneFraction(zone);
 			DrivingTests.Place(car, at - 12, 0);
 			float least = car.body.angularDrag, most = Physics.gravity.y;
 			for (int i = 0; i < 150 && !(zone == "drift_zone" ? least < turning && car.body.angularDrag == turning : most < -20 && Physics.gravity.y == -20); i++)

@@ -6,18 +6,25 @@ using UnityEngine;
 public static partial class Scenes
 {
 	public const int GridSlots = 20, Scenery = 8, CullRegions = 4;
-	// Trigger zones along the path: name, tag the cars' scripts test, fraction of the path, zone script (or none).
-	public static readonly string[][] Zones =
+	// Trigger zones along the path, evenly from 5% to 77% of it (clear of the grid): name, tag the cars' scripts test, zone script.
+	static readonly string[][] Zones =
 	{
-		new[] { "drift_zone", "DriftZone", "0.05", "" },
-		new[] { "drift_zone_mid", "DriftZoneMid", "0.15", "" },
-		new[] { "gravity_zone", "GravityPlayerOnly", "0.25", "" },
-		new[] { "gravity_zone_med", "GravityMedCar", "0.35", "" },
-		new[] { "mass_zone", "MassZone", "0.45", "" },
-		new[] { "downforce_zone", "Untagged", "0.55", "DOWNFORCE" },
-		new[] { "gravity_push_zone", "Untagged", "0.65", "Gravity" },
-		new[] { "gravity2_zone", "Untagged", "0.75", "GRAVITY2" },
+		new[] { "drift_zone", "DriftZone", "" },
+		new[] { "drift_zone_low_hard", "DriftZoneLowHardCar", "" },
+		new[] { "drift_zone_mid", "DriftZoneMid", "" },
+		new[] { "gravity_zone", "GravityPlayerOnly", "" },
+		new[] { "gravity_zone_med", "GravityMedCar", "" },
+		new[] { "mass_zone", "MassZone", "" },
+		new[] { "downforce_zone", "Untagged", "DOWNFORCE" },
+		new[] { "gravity_push_zone", "Untagged", "Gravity" },
+		new[] { "gravity2_zone", "Untagged", "GRAVITY2" },
 	};
+
+	public static float ZoneFraction(string name)
+	{
+		return 0.05f + 0.09f * System.Array.FindIndex(Zones, z => z[0] == name);
+	}
+
 	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script").
 	static readonly Dictionary<string, string[]> TrackExtras = new Dictionary<string, string[]>
 	{
@@ -76,16 +83,16 @@ public static partial class Scenes
 		}
 		foreach (string[] z in Zones)
 		{
-			Vector3 p = path.PositionAtDistanceAlong(path.Length * float.Parse(z[2], System.Globalization.CultureInfo.InvariantCulture), ref cache);
+			Vector3 p = path.PositionAtDistanceAlong(path.Length * ZoneFraction(z[0]), ref cache);
 			GameObject zone = Build.Obj(z[0], root.transform, Vector3.zero);
 			zone.transform.position = p + Vector3.up * 3;
 			BoxCollider box = zone.AddComponent<BoxCollider>();
 			box.size = new Vector3(16, 5.8f, 16);
 			box.isTrigger = true;
 			zone.tag = z[1];
-			if (z[3] != "")
+			if (z[2] != "")
 			{
-				zone.AddComponent(z[3]);
+				zone.AddComponent(z[2]);
 			}
 		}
 		CullScenery(root.GetComponent<CullHandler>(), path, root.transform);
@@ -137,6 +144,7 @@ public static partial class Scenes
 		car.GetComponent<Rigidbody>().mass = player ? 1500 : 25000;
 		if (player)
 		{
+			car.GetComponent<CarV3>().brakeAmount = 5;
 			car.AddComponent<PlayerCarBob>();
 			car.AddComponent<PlayerMassZone>();
 			car.AddComponent<GravityPlayerOnly>();
