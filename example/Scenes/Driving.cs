@@ -55,6 +55,7 @@ public static partial class Scenes
 		d.tilt = r.accelerometer;
 		d.text = Build.Text("car", d.transform, Vector3.zero, "");
 		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
+		d.rival = Build.Text("rival", d.transform, new Vector3(0, -40, 0), "");
 		r.gui.FindChild("pause").gameObject.AddComponent<MovePauseResetIf15AI>();
 		r.hud.position.gameObject.AddComponent<MovePositionIf15AI>();
 		SchemeAndSensitivity(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, new Vector3(0, -40, 10));
@@ -62,13 +63,13 @@ public static partial class Scenes
 	}
 }
 
-// What the race camera shows of the player's car, and the world it drives in, as two lines of text.
+// What the race camera shows of the player's car, the world it drives in and its first rival, as three lines of text.
 public class Dashboard : MonoBehaviour
 {
 	public static readonly string[] Views = { "far chase", "chase", "bonnet", "bumper" };
 	public ToggleCam cams;
 	public AccelerometerControls tilt;
-	public TextMesh text, world;
+	public TextMesh text, world, rival;
 	static readonly FieldInfo scale = typeof(AccelerometerControls).GetField("accelerometerScale", BindingFlags.NonPublic | BindingFlags.Instance);
 
 	public void Update()
@@ -79,11 +80,13 @@ public class Dashboard : MonoBehaviour
 			return;
 		}
 		text.text = string.Format(CultureInfo.InvariantCulture, "{0:0} mph heading {1:0} steer {2:0.00} {3}{4}, {5} view, {6}",
-			car.SpeedForwards * BaseCar.mpsToMph, car.transform.eulerAngles.y, car.Steer, car.OnGrass ? "on grass" : "on tarmac", car.OnFloor ? "" : " (airborne)",
+			car.SpeedForwards * BaseCar.mpsToMph, car.transform.eulerAngles.y, car.Steer, car.OnGrass ? "on grass" : "off grass", car.OnFloor ? "" : " (airborne)",
 			Views[cams.current.Value], tilt.gameObject.active ? string.Format(CultureInfo.InvariantCulture, "tilt controls, tilt scale {0:0.00}", scale.GetValue(tilt)) : "wheel controls");
 		CullHandler cull = FindObjectOfType(typeof(CullHandler)) as CullHandler;
 		world.text = string.Format(CultureInfo.InvariantCulture, "drag {0:0.####} angular drag {1:0.##} mass {2:0} gravity {3:0.#} upright {4:0.00}, scenery shown {5}",
 			car.body.drag, car.body.angularDrag, car.body.mass, Physics.gravity.y, Vector3.Dot(car.transform.up, Vector3.up),
 			cull == null ? "" : string.Join(" ", cull.cullableMeshes.Where(m => m.enabled).Select(m => m.name.Replace("scenery", ""))));
+		CarV3 ai = TrackData.Instance == null ? null : TrackData.Instance.Cars.FirstOrDefault(c => !c.isPlayer);
+		rival.text = ai == null ? "" : string.Format(CultureInfo.InvariantCulture, "{0}: drag {1:0.####} angular drag {2:0.##} mass {3:0}", ai.name, ai.body.drag, ai.body.angularDrag, ai.body.mass);
 	}
 }
