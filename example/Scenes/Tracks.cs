@@ -42,13 +42,11 @@ public static partial class Scenes
 		root.AddComponent<Skyshape>().fogColour = new Color(0.7f, 0.8f, 0.9f, 1);
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
 		SmoothedPath path = track.path;
-		Vector3 at = Vector3.zero, ahead;
 		List<Transform> slots = new List<Transform>(track.gridPositions);
 		for (int i = slots.Count; i < GridSlots; i++)
 		{
 			float back = path.Length - 8 - 5 * i;
-			at = path.PositionAtDistanceAlong(back, ref cache);
-			ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
+			Vector3 at = path.PositionAtDistanceAlong(back, ref cache), ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
 			Transform slot = Build.Obj("", root.transform, Vector3.zero).transform;
 			slot.position = at + Vector3.Cross(Vector3.up, ahead - at).normalized * (i % 2 == 0 ? 3 : -3);
 			slot.LookAt(slot.position + ahead - at);
