@@ -89,6 +89,7 @@ public static partial class Scenes
 		cull.path = path;
 		cull.cullableMeshes = new MeshRenderer[0];
 		FinishFlag(root.transform, path);
+		TrackBehaviours(track, name);
 		return track;
 	}
 
@@ -179,6 +180,7 @@ public static partial class Scenes
 				wheel.smoke = w.AddComponent<ParticleEmitter>();
 			}
 		}
+		CarBehaviours(go, player, model);
 		return go;
 	}
 
@@ -297,6 +299,7 @@ public static partial class Scenes
 		r.loseFocus.sourceCamera = r.guiCamera.transform;
 		r.loseFocus.newTransform = r.pauseScreen;
 		MenusInRace(r);
+		Driving(r);
 		return r;
 	}
 
