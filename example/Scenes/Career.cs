@@ -165,6 +165,7 @@ public static partial class Scenes
 	static void CareerRace()
 	{
 		RaceParts r = RaceHud();
+		CareerMarkers(r);
 		CareerWorldBuilder world = Build.Obj("world", r.root.transform, Vector3.zero).AddComponent<CareerWorldBuilder>();
 		world.tracks = Tracks;
 		world.cars = r.cars;
