@@ -59,7 +59,7 @@ public static class Phone
 				Host.Frame();
 				break;
 			case "type": Host.SetKeyboardText(rest); Host.Frame(); break;
-			case "wait": Host.RunSeconds(F(rest)); break;
+			case "wait": Wait(F(rest)); break;
 			case "screen": Console.Write(Screen()); break;
 			case "pause": Host.Pause(); break;
 			case "resume": Host.Resume(); Host.Frame(); break;
@@ -67,6 +67,23 @@ public static class Phone
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 		return true;
+	}
+
+	// S seconds of frames; online (GAMECENTER_PORT set) in real time, so the relay's messages come between them as on a phone.
+	static void Wait(float seconds)
+	{
+		if (Environment.GetEnvironmentVariable("GAMECENTER_PORT") == null)
+		{
+			Host.RunSeconds(seconds);
+			return;
+		}
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 1; i <= Math.Ceiling(seconds * 30 - 1e-3); i++)
+		{
+			Host.Frame();
+			int ahead = (int)(i * 1000 / 30 - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+		}
 	}
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
