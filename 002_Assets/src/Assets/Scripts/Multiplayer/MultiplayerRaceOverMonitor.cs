@@ -69,6 +69,10 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
     }
   }
 
+  public void NotifyTimeOut(string id) {
+    if (!timedOut.Contains(id)) timedOut.Add(id);
+  }
+
   void HandleCountdownOnRaceStart() {
     race = RaceTracker.Instance; 
 
@@ -127,6 +131,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
   void HandleRaceOnRacerTimeOut(CarV3 car) {
     if (local.Car == car) {
       match.SendToAll("MatchOverMonitor", "NotifyTimeOut", carToId[car]);
+      NotifyTimeOut(carToId[car]);
 
       guiCamera.transform.position = timeoutScreen.position;
       guiCamera.transform.rotation = timeoutScreen.rotation;
