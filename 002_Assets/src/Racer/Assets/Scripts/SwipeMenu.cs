@@ -140,7 +140,7 @@ public class SwipeMenu : MonoBehaviour {
         if (!cycling) {
             if (type == ClickedEvent.pressed) {
                 // This will be our starting point
-                startMotion = lastMotion = hitPoint;
+                startMotion = hitPoint;
             } else if (type == ClickedEvent.held) {
                 // Track "hit point" as a drag independent of actual selection
                 lastMotion = hitPoint;
