@@ -75,7 +75,7 @@ public class MatchWorldBuilder : MonoBehaviour {
 
     int seed = 0;
     foreach (string name in players.Keys) {
-      seed ^= name.GetHashCode();
+      foreach (char c in name) seed = seed * 31 + c;
     }
     
     Debug.Log("Decide Who Goes First");
