@@ -66,7 +66,8 @@ public class MultiplayerTests
 		foreach (string command in new[] { "tap multiplayer", "tap match_tracks", "tap matchmaking" }) Phone.Run(command);
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", null);
 		Peer peer = new Peer(MatchTracker.Instance.Data.BuildMask());
-		Until(() => Application.loadedLevelName == "syncing" && GameObject.Find("player1_name")?.GetComponent<TextMesh>().text == "Zed");
+		// until the loading screen named "lobby" is gone: till then it, not the lobby, gets the messages to "lobby"
+		Until(() => GameObject.Find("player1_name")?.GetComponent<TextMesh>().text == "Zed" && !LoadingScreen.Instance.Loading);
 		return peer;
 	}
 
