@@ -16,15 +16,15 @@ public class MultiplayerTests
 	static readonly int port = 20000 + Environment.ProcessId % 20000;
 	static int peers;
 
-	// The second phone as the relay sees it: it joins the same match and sends what its game would.
+	// Another phone as the relay sees it: it joins the same match and sends what its game would.
 	sealed class Peer : IDisposable
 	{
-		public readonly string id = "G:9" + ++peers;
+		public readonly string id = "G:9" + ++peers, alias = "Zed" + peers;
 		public readonly ConcurrentQueue<string[]> received = new ConcurrentQueue<string[]>();
 		readonly TcpClient client = new TcpClient();
 		readonly StreamWriter writer;
 
-		public Peer(uint mask)
+		public Peer(int players, uint mask)
 		{
 			client.Connect(IPAddress.Loopback, port);
 			writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
@@ -36,13 +36,14 @@ public class MultiplayerTests
 					string line;
 					while ((line = reader.ReadLine()) != null) received.Enqueue(JsonSerializer.Deserialize<string[]>(line));
 				}
-				catch (IOException) { }
+				catch (Exception) { } // closed
 			}) { IsBackground = true }.Start();
-			Line("hello", id, "Zed");
-			Line("find", "2", mask.ToString());
+			Line("hello", id, alias);
+			Line("find", players.ToString(), mask.ToString());
 		}
 
 		public void Send(string receiver, string method, string param) => Line("send", receiver, method, param);
+		public bool Got(string receiver, string method, string param) => received.Any(m => m[1] == receiver && m[2] == method && m[3] == param);
 		void Line(params string[] line) => writer.WriteLine(JsonSerializer.Serialize(line));
 		public void Dispose() => client.Close();
 	}
@@ -50,42 +51,119 @@ public class MultiplayerTests
 	// Frames, with a little real time for the relay, until `done`.
 	static void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 600 && !done(); i++)
+		for (int i = 0; i < 3000 && !done(); i++)
 		{
 			Host.Frame();
-			Thread.Sleep(2);
+			Thread.Sleep(1);
 		}
 		Assert.True(done());
 	}
 
-	// The Menu's multiplayer page: a track, matchmaking for two; the peer joins; both reach the lobby.
-	static Peer Lobby()
+	static GameObject Shown(string name) => GameObject.Find(name);
+	static string Me => GameCenterBinding.playerIdentifier();
+
+	// The Menu's multiplayer page: a track, matchmaking for `players`; the peers join; all reach the lobby.
+	static Peer[] Lobby(int players)
 	{
 		Game.Start("Menu");
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", port.ToString());
-		foreach (string command in new[] { "tap multiplayer", "tap match_tracks", "tap matchmaking" }) Phone.Run(command);
+		Phone.Run("tap multiplayer");
+		Phone.Run("tap match_tracks");
+		for (int i = 2; i < players; i++) Phone.Run("tap more_players");
+		Phone.Run("tap matchmaking");
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", null);
-		Peer peer = new Peer(MatchTracker.Instance.Data.BuildMask());
+		Peer[] all = Enumerable.Range(1, players - 1).Select(i => new Peer(players, MatchTracker.Instance.Data.BuildMask())).ToArray();
 		// until the loading screen named "lobby" is gone: till then it, not the lobby, gets the messages to "lobby"
-		Until(() => GameObject.Find("player1_name")?.GetComponent<TextMesh>().text == "Zed" && !LoadingScreen.Instance.Loading);
-		return peer;
+		Until(() => Shown("player" + (players - 1) + "_name")?.GetComponent<TextMesh>().text.Length > 0 && !LoadingScreen.Instance.Loading);
+		foreach (Peer peer in all) peer.Send("MatchTracker", "ChooseCar", peer.id + "-0");
+		return all;
 	}
 
-	static GameObject Shown(string name) => GameObject.Find(name);
+	// All lock in; the race loads, every builder is done and the countdown says go.
+	static void Race(Peer[] all)
+	{
+		foreach (Peer peer in all) peer.Send("lobby", "Lock", peer.id);
+		Phone.Run("tap lock");
+		Until(() => Application.loadedLevelName == "multiplayer_race" && Shown("MatchWorldBuilder") != null);
+		foreach (Peer peer in all) peer.Send("MatchWorldBuilder", "IAmDone", peer.id);
+		Until(() => Shown("countdown").GetComponent<CustomFont>().Text == "go");
+	}
+
+	static void Dispose(Peer[] all)
+	{
+		MatchTracker.Instance.Disconnect();
+		foreach (Peer peer in all) peer.Dispose();
+	}
+
+	static string Packet(float time, Vector3 position, Vector3 velocity)
+	{
+		return string.Join(":", new[] { time, position.x, position.y, position.z, 0, 0, 0, 1, velocity.x, velocity.y, velocity.z, 0, 0, 0, 1, 0, 0 });
+	}
+
+	// The peer's car is sent to `target` (in packets of the times to come).
+	static void Drive(Peer peer, Vector3 target)
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			peer.Send("MatchTracker", "NewPacket", peer.id + "-" + Packet(Time.timeSinceLevelLoad + 0.05f * i, target, Vector3.zero));
+		}
+	}
 
 	[Fact]
-	public void LobbyShowsThePeersCarAndLockAndSendsOurs()
+	public void TwoPhonesMeetInTheLobbyAndRaceWithBothCars()
 	{
-		using Peer peer = Lobby();
+		Peer[] all = Lobby(2);
+		Peer peer = all[0];
 		Assert.Equal("Player", Shown("local_name").GetComponent<TextMesh>().text);
+		Assert.Equal(peer.alias, Shown("player1_name").GetComponent<TextMesh>().text);
 		peer.Send("MatchTracker", "ChooseCar", peer.id + "-2");
-		peer.Send("lobby", "Lock", peer.id);
-		Until(() => Shown("player1_car2") != null && Shown("player1_ready") != null);
-		Assert.Null(Shown("player1_waiting"));
-		Phone.Run("tap lock");
-		Until(() => peer.received.Any(m => m[1] == "lobby" && m[2] == "Lock" && m[3] == GameCenterBinding.playerIdentifier()));
-		Assert.NotNull(Shown("locked"));
-		MatchTracker.Instance.Disconnect();
+		Until(() => Shown("player1_car2") != null);
+		Phone.Run("tap next_car");
+		Until(() => peer.Got("MatchTracker", "ChooseCar", Me + "-1"));
+		Race(all);
+		Assert.NotNull(Shown(peer.id).transform.Find("goliathsingle"));
+		Assert.NotNull(Shown(Me).transform.Find("dukesingle"));
+		Until(() => peer.received.Any(m => m[2] == "NewPacket" && m[3].StartsWith(Me + "-")));
+		Transform remote = Shown(peer.id).transform;
+		Vector3 target = remote.position + remote.forward * 20;
+		float before = Vector3.Distance(remote.position, target);
+		Drive(peer, target);
+		Until(() => Vector3.Distance(remote.position, target) < before / 2);
+		Dispose(all);
+	}
+
+	[Fact]
+	public void FinishTimesSortTiesByArrivalAndTimeOutsLastOnTheResults()
+	{
+		Peer[] all = Lobby(3);
+		Race(all);
+		foreach (Peer peer in all)
+		{
+			peer.Send("MatchOverMonitor", "NotifyFinished", peer.id + ",12.5");
+			for (int i = 0; i < 20; i++, Thread.Sleep(5)) Host.Frame(); // arrives before the next peer's
+		}
+		Phone.Run("press accelerator"); // over the line, then out of time
+		Host.RunSeconds(3);
+		Phone.Run("lift");
+		// the peers drive their cars two laps round the track, 20 packets a second
+		SmoothedPath path = TrackData.Instance.path;
+		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		float[] from = all.Select(p => path.Length - 8 - 5 * Array.FindIndex(TrackData.Instance.gridPositions, g => Vector3.Distance(g.position, Shown(p.id).transform.position) < 2)).ToArray();
+		for (int f = 0; f < 40 * 30 && !all.All(p => RaceTracker.Instance.HasCarFinished(Shown(p.id).GetComponent<CarV3>())); f++)
+		{
+			for (int i = 0; i < all.Length && f % 2 == 0; i++)
+			{
+				all[i].Send("MatchTracker", "NewPacket", all[i].id + "-" + Packet(Time.timeSinceLevelLoad + 0.1f, path.PositionAtDistanceAlong((from[i] + 20 * (f / 30f + 0.1f)) % path.Length, ref cache), Vector3.zero));
+			}
+			Host.Frame();
+			Thread.Sleep(1);
+		}
+		Until(() => Math.Abs(GameObject.Find("race_gui_camera").transform.position.x - 2 * Scenes.PageWidth) < 1); // the results screen
+		Func<string, string> text = n => Shown(n).GetComponent<CustomFont>().Text;
+		Assert.Equal(new[] { all[0].alias.ToLower(), all[1].alias.ToLower(), "player" }, new[] { text("name0"), text("name1"), text("name2") });
+		Assert.Equal(new[] { "00.12.50", "00.12.52", "dnf" }, new[] { text("time0"), text("time1"), text("time2") });
+		Assert.All(all, p => Assert.True(p.Got("MatchOverMonitor", "NotifyTimeOut", Me)));
+		Dispose(all);
 	}
 
 	[Fact]
@@ -102,26 +180,23 @@ public class MultiplayerTests
 	[Fact]
 	public void PingsOfAPeerAheadSpeedTheClockAndOfOneBehindSlowIt()
 	{
-		using Peer peer = Lobby();
-		Host.RunSeconds(4); // a time behind stays positive: the ping's '-' splits id from time
-		foreach (float offset in new[] { 3f, -3f })
+		Peer[] all = Lobby(2);
+		Peer peer = all[0];
+		Host.RunSeconds(12); // a time behind stays positive: the ping's '-' splits id from time
+		foreach (float offset in new[] { 10f, -10f }) // far enough for the half-ping the peer adds
 		{
 			string time = (Time.timeSinceLevelLoad + offset).ToString("0.00");
 			peer.Send("MatchTracker", "CatchPing", peer.id + "-" + time);
 			Until(() => Math.Abs(Time.timeScale - (offset > 0 ? 1.5f : 0.5f)) < 1e-3);
 		}
-		MatchTracker.Instance.Disconnect();
-	}
-
-	static Racer.Packet Packet(float time, Vector3 position, Vector3 velocity)
-	{
-		return Racer.Packet.DeserialiseFromString(string.Join(":", new[] { time, position.x, position.y, position.z, 0, 0, 0, 1, velocity.x, velocity.y, velocity.z, 0, 0, 0, 1, 0, 0 }));
+		Dispose(all);
 	}
 
 	[Fact]
 	public void PacketsAreInterpolatedBetweenAndExtrapolatedPastTheLast()
 	{
-		Racer.Packet a = Packet(1, Vector3.zero, new Vector3(0, 0, 10)), b = Packet(2, new Vector3(0, 0, 10), new Vector3(0, 0, 20));
+		Racer.Packet a = Racer.Packet.DeserialiseFromString(Packet(1, Vector3.zero, new Vector3(0, 0, 10)));
+		Racer.Packet b = Racer.Packet.DeserialiseFromString(Packet(2, new Vector3(0, 0, 10), new Vector3(0, 0, 20)));
 		Racer.Packet between = new Racer.Packet(a, b, 0.25f);
 		Assert.Equal(1.25f, between.time, 3);
 		Assert.Equal(2.5f, between.position.z, 3);

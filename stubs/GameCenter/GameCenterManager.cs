@@ -15,12 +15,12 @@ public class GameCenterManager : MonoBehaviour
 
 	internal static void PlayerDataLoaded(List<GameCenterPlayer> players)
 	{
-		playerDataLoaded?.Invoke(players);
+		GameCenterMultiplayerManager.Raise(playerDataLoaded, players);
 	}
 
 	internal static void ReportScoreFinished(string leaderboardId)
 	{
-		reportScoreFinished?.Invoke(leaderboardId);
+		GameCenterMultiplayerManager.Raise(reportScoreFinished, leaderboardId);
 	}
 
 	void Update()

@@ -15,17 +15,29 @@ public class GameCenterMultiplayerManager : MonoBehaviour
 
 	internal static void FoundMatch(int expectedPlayerCount)
 	{
-		matchmakerFoundMatch?.Invoke(expectedPlayerCount);
+		Raise(matchmakerFoundMatch, expectedPlayerCount);
 	}
 
 	internal static void Connected(string playerId)
 	{
-		playerConnected?.Invoke(playerId);
+		Raise(playerConnected, playerId);
 	}
 
 	internal static void Disconnected(string playerId)
 	{
-		playerDisconnected?.Invoke(playerId);
+		Raise(playerDisconnected, playerId);
+	}
+
+	// Each handler but those of destroyed objects (managers made again after Host.Reset leave theirs behind).
+	internal static void Raise<T>(Action<T> handlers, T arg)
+	{
+		foreach (Action<T> handler in handlers?.GetInvocationList() ?? new Delegate[0])
+		{
+			if (!(handler.Target is UnityEngine.Object owner) || owner != null)
+			{
+				handler(arg);
+			}
+		}
 	}
 
 	void Update()
