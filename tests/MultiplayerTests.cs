@@ -145,19 +145,6 @@ public class MultiplayerTests
 		Phone.Run("press accelerator"); // over the line, then out of time
 		Host.RunSeconds(3);
 		Phone.Run("lift");
-		// the peers drive their cars two laps round the track, 20 packets a second
-		SmoothedPath path = TrackData.Instance.path;
-		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
-		float[] from = all.Select(p => path.Length - 8 - 5 * Array.FindIndex(TrackData.Instance.gridPositions, g => Vector3.Distance(g.position, Shown(p.id).transform.position) < 2)).ToArray();
-		for (int f = 0; f < 40 * 30 && !all.All(p => RaceTracker.Instance.HasCarFinished(Shown(p.id).GetComponent<CarV3>())); f++)
-		{
-			for (int i = 0; i < all.Length && f % 2 == 0; i++)
-			{
-				all[i].Send("MatchTracker", "NewPacket", all[i].id + "-" + Packet(Time.timeSinceLevelLoad + 0.1f, path.PositionAtDistanceAlong((from[i] + 20 * (f / 30f + 0.1f)) % path.Length, ref cache), Vector3.zero));
-			}
-			Host.Frame();
-			Thread.Sleep(1);
-		}
 		Until(() => Math.Abs(GameObject.Find("race_gui_camera").transform.position.x - 2 * Scenes.PageWidth) < 1); // the results screen
 		Func<string, string> text = n => Shown(n).GetComponent<CustomFont>().Text;
 		Assert.Equal(new[] { all[0].alias.ToLower(), all[1].alias.ToLower(), "player" }, new[] { text("name0"), text("name1"), text("name2") });

@@ -76,7 +76,6 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
   void HandleCountdownOnRaceStart() {
     race = RaceTracker.Instance; 
 
-    race.OnRaceComplete += HandleRaceTrackerOnRaceComplete;
     race.OnRacerTimeOut += HandleRaceOnRacerTimeOut;
     race.OnRacerFinish += HandleRaceOnRacerFinish;
   }
@@ -87,6 +86,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
       var data = carToId [car] + "," + race.CarData (car).TotalTime;
       match.SendToAll("MatchOverMonitor", "NotifyFinished", data, true);
       NotifyFinished(data);
+      HandleRaceTrackerOnRaceComplete();
       // show placed
       placed.Placed = position;
       Invoke("ShowPlacedScreen", 5f);
@@ -132,6 +132,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
     if (local.Car == car) {
       match.SendToAll("MatchOverMonitor", "NotifyTimeOut", carToId[car]);
       NotifyTimeOut(carToId[car]);
+      HandleRaceTrackerOnRaceComplete();
 
       guiCamera.transform.position = timeoutScreen.position;
       guiCamera.transform.rotation = timeoutScreen.rotation;
