@@ -69,10 +69,13 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
     }
   }
 
+  public void NotifyTimeOut(string id) {
+    if (!timedOut.Contains(id)) timedOut.Add(id);
+  }
+
   void HandleCountdownOnRaceStart() {
     race = RaceTracker.Instance; 
 
-    race.OnRaceComplete += HandleRaceTrackerOnRaceComplete;
     race.OnRacerTimeOut += HandleRaceOnRacerTimeOut;
     race.OnRacerFinish += HandleRaceOnRacerFinish;
   }
@@ -83,6 +86,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
       var data = carToId [car] + "," + race.CarData (car).TotalTime;
       match.SendToAll("MatchOverMonitor", "NotifyFinished", data, true);
       NotifyFinished(data);
+      HandleRaceTrackerOnRaceComplete();
       // show placed
       placed.Placed = position;
       Invoke("ShowPlacedScreen", 5f);
@@ -127,6 +131,8 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
   void HandleRaceOnRacerTimeOut(CarV3 car) {
     if (local.Car == car) {
       match.SendToAll("MatchOverMonitor", "NotifyTimeOut", carToId[car]);
+      NotifyTimeOut(carToId[car]);
+      HandleRaceTrackerOnRaceComplete();
 
       guiCamera.transform.position = timeoutScreen.position;
       guiCamera.transform.rotation = timeoutScreen.rotation;
