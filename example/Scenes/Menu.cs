@@ -10,7 +10,7 @@ using Melrera;
 public static partial class Scenes
 {
 	public static readonly string[] Tracks = { "oval", "alpine" };
-	public const float PageWidth = 480;
+	public const float PageWidth = 1200;
 
 	public static void Register()
 	{
