@@ -1,6 +1,7 @@
 // The tracks' own behaviours (issue 10): a car through a drift zone and a gravity zone in the race, then the rules:
 // DifficultyBalancing's drag by track and car marker, CarSwap's exchange of grid places, the cull handler's counting.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -81,6 +82,31 @@ public class TrackTests
 		Scene<CarSwap12>(0.1f, career ? "career1" : "single", "8", "12", "swap");
 		Assert.Equal(career ? 20 : 10, Find("8").transform.position.z);
 		Assert.Equal(career ? 10 : 20, Find("12").transform.position.z);
+	}
+
+	// The second season's race on alpine: 15 AI fill slots "1".."15" (by name), the player "16"; the swaps and moves leave
+	// the 8th AI at grid place 19, the 12th at place 8 and the 15th at place 12, each car on its own place.
+	[Fact]
+	public void AFullCareerGridStartsWithTheSwappedCars()
+	{
+		Game.Start("Menu");
+		CareerManager career = CareerManager.Instance;
+		CareerManager.Profile p = career[career.ActiveProfile = career.New("ann")];
+		p.race = 1;
+		p.points.Reverse();
+		career.CompleteRace(p);
+		Host.RunSeconds(1);
+		Host.Load("career_race");
+		for (int i = 0; i < 600 && (CareerWorldBuilder.Instance == null || CareerWorldBuilder.Instance.PlayerCar == null); i++)
+		{
+			Host.Frame();
+		}
+		SmoothedPath path = TrackData.Instance.path;
+		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		Func<CarV3, int> place = car => (int)Math.Round((path.Length - 8 - path.ClosestDistanceAlong(car.transform, ref cache, out _)) / 5) + 1;
+		string[] ai = p.points.Select(x => x.name).Where(n => n != "ann").OrderBy(n => n).ToArray();
+		Assert.Equal(new[] { 19, 8, 12, 16 }, new[] { ai[7], ai[11], ai[14], "ann" }.Select(n => place(Find(n).GetComponent<CarV3>())));
+		Assert.Equal(16, TrackData.Instance.Cars.Select(place).Distinct().Count());
 	}
 
 	[Fact]

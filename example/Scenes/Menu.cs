@@ -123,7 +123,7 @@ public static partial class Scenes
 	static void AudioManager()
 	{
 		GameObject go = Manager("AudioPool");
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < 32; i++)
 		{
 			GameObject handle = Build.Obj("handle" + i, go.transform, Vector3.zero);
 			handle.AddComponent<AudioSource>();
@@ -158,7 +158,7 @@ public static partial class Scenes
 		career.seasons = new[]
 		{
 			new CareerManager.SeasonData { car = 0, tracks = new[] { 0, 1 }, ai = 3, difficulty = 0.8f, positionToAdvance = 3 },
-			new CareerManager.SeasonData { car = 1, tracks = new[] { 1, 0 }, ai = 3, difficulty = 0.9f, positionToAdvance = 1 },
+			new CareerManager.SeasonData { car = 1, tracks = new[] { 1, 0 }, ai = CareerAI, difficulty = 0.9f, positionToAdvance = 1 },
 		};
 		career.pointsForPosition = new[] { 10, 6, 4, 3, 2, 1 };
 		career.trophyScreens = new[] { "trophy_gold", "trophy_silver", "trophy_bronze", "trophy_none" };

@@ -74,8 +74,8 @@ public static partial class Scenes
 		track.recordTableName = name;
 		track.dustColours = Enumerable.Repeat(new Color(0.5f, 0.4f, 0.3f, 1), 5).ToArray();
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
-		track.gridPositions = new Transform[GridSize];
-		for (int i = 0; i < GridSize; i++)
+		track.gridPositions = new Transform[GridSlots];
+		for (int i = 0; i < GridSlots; i++)
 		{
 			float back = path.Length - 8 - 5 * i;
 			Vector3 at = path.PositionAtDistanceAlong(back, ref cache), ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
@@ -101,7 +101,7 @@ public static partial class Scenes
 	// The cars as the world builders index them: 0..2 the player's cars (stinger, duke, goliath), 3.. the AI's (named by Director.Names).
 	public static GameObject[] CarPrefabs(Transform parent)
 	{
-		GameObject[] cars = new GameObject[3 + GridSize - 1];
+		GameObject[] cars = new GameObject[3 + CareerAI];
 		for (int i = 0; i < cars.Length; i++)
 		{
 			cars[i] = Host.Prefab(Car(i < 3 ? CarNames[i] : Director.Names[i - 3], parent, i < 3, i % 3));

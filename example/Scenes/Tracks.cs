@@ -1,11 +1,12 @@
 // The tracks' own behaviours (issue 10): handlers, zones, markers, the numbered grid, culled scenery, and the cars' scripts.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	public const int GridSlots = 20, Scenery = 8, CullRegions = 4;
+	public const int GridSlots = 20, CareerAI = 15, Scenery = 8, CullRegions = 4;
 	// Trigger zones along the path, evenly from 5% to 77% of it (clear of the grid): name, tag the cars' scripts test, zone script.
 	static readonly string[][] Zones =
 	{
@@ -25,15 +26,16 @@ public static partial class Scenes
 		return 0.05f + 0.09f * System.Array.FindIndex(Zones, z => z[0] == name);
 	}
 
-	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script").
+	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script", then the x, z
+	// a script moves its slot by in a career race: the editor set the slot back by it, so it lands on its grid place).
 	static readonly Dictionary<string, string[]> TrackExtras = new Dictionary<string, string[]>
 	{
-		{ "oval", new[] { "8:AMove8" } },
-		{ "alpine", new[] { "Alpine", "8:AMove8", "18:AztecForwardsMoveCarMed", "19:MoveAztecStingerAI1", "20:MoveAztecStingerAI2" } },
+		{ "oval", new[] { "8:AMove8:-1.796598:31.581" } },
+		{ "alpine", new[] { "Alpine", "8:AMove8:0:101", "18:AztecForwardsMoveCarMed", "19:MoveAztecStingerAI1:0:-150", "20:MoveAztecStingerAI2:0:-200" } },
 	};
 
 	// What the editor put on a track scene beside its path and grid: called by Track(name). The grid's slots are numbered as
-	// the original's 20-car grid; the example fills the first GridSize (the world builders cap the AI by gridPositions).
+	// the original's 20-car grid; single-player fills the first GridSize, the second career season 1 + CareerAI.
 	public static void TrackBehaviours(TrackData track, string name)
 	{
 		GameObject root = track.gameObject;
@@ -42,17 +44,8 @@ public static partial class Scenes
 		root.AddComponent<Skyshape>().fogColour = new Color(0.7f, 0.8f, 0.9f, 1);
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
 		SmoothedPath path = track.path;
-		List<Transform> slots = new List<Transform>(track.gridPositions);
-		for (int i = slots.Count; i < GridSlots; i++)
-		{
-			float back = path.Length - 8 - 5 * i;
-			Vector3 at = path.PositionAtDistanceAlong(back, ref cache), ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
-			Transform slot = Build.Obj("", root.transform, Vector3.zero).transform;
-			slot.position = at + Vector3.Cross(Vector3.up, ahead - at).normalized * (i % 2 == 0 ? 3 : -3);
-			slot.LookAt(slot.position + ahead - at);
-			slots.Add(slot);
-		}
-		for (int i = 0; i < slots.Count; i++)
+		Transform[] slots = track.gridPositions;
+		for (int i = 0; i < slots.Length; i++)
 		{
 			slots[i].name = (i + 1).ToString();
 		}
@@ -65,7 +58,9 @@ public static partial class Scenes
 			}
 			else
 			{
-				slots[int.Parse(s[0]) - 1].gameObject.AddComponent(s[1]);
+				Transform slot = slots[int.Parse(s[0]) - 1];
+				slot.gameObject.AddComponent(s[1]);
+				slot.position -= s.Length > 2 ? slot.rotation * new Vector3(float.Parse(s[2], CultureInfo.InvariantCulture), 0, float.Parse(s[3], CultureInfo.InvariantCulture)) : Vector3.zero;
 			}
 		}
 		foreach (string swap in new[] { "CarSwap12", "CarSwap15", "CarSwap19" })
