@@ -103,7 +103,7 @@ public class TrackTests
 		}
 		SmoothedPath path = TrackData.Instance.path;
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
-		Func<CarV3, int> place = car => (int)Math.Round((path.Length - 8 - path.ClosestDistanceAlong(car.transform, ref cache, out _)) / 5) + 1;
+		Func<CarV3, int> place = car => (int)Math.Round((path.Length - 8 - path.ClosestDistanceAlong(car.transform, ref cache, out _)) / Scenes.GridGap) + 1;
 		string[] ai = p.points.Select(x => x.name).Where(n => n != "ann").OrderBy(n => n).ToArray();
 		Assert.Equal(new[] { 19, 8, 12, 16 }, new[] { ai[7], ai[11], ai[14], "ann" }.Select(n => place(Find(n).GetComponent<CarV3>())));
 		Assert.Equal(16, TrackData.Instance.Cars.Select(place).Distinct().Count());

@@ -121,7 +121,7 @@ public static partial class Scenes
 		LobbyLeaderBoard board = Build.Add<LobbyLeaderBoard>(Build.Obj("leaderboard", gui, new Vector3(0, 100, 0)));
 		board.resultsPerPage = 3;
 		board.columnSeparationMarker = Build.Obj("column", board.transform, new Vector3(140, 0, 0)).transform;
-		board.rows = Enumerable.Range(0, 6).Select(i => new LobbyLeaderBoard.Row
+		board.rows = Enumerable.Range(0, 1 + CareerAI).Select(i => new LobbyLeaderBoard.Row
 		{
 			alias = Build.Text("rank" + i, board.transform, new Vector3(0, -25 * (i % 3), 0), ""),
 			score = Build.Text("points" + i, board.transform, new Vector3(160, -25 * (i % 3), 0), ""),

@@ -56,6 +56,8 @@ public static partial class Scenes
 		d.text = Build.Text("car", d.transform, Vector3.zero, "");
 		d.world = Build.Text("world", d.transform, new Vector3(0, -20, 0), "");
 		d.rival = Build.Text("rival", d.transform, new Vector3(0, -40, 0), "");
+		d.grid = Build.Text("grid", d.transform, new Vector3(0, -60, 0), "");
+		d.hudParts = new[] { r.hud.position.transform, r.gui.FindChild("pause") };
 		r.gui.FindChild("pause").gameObject.AddComponent<MovePauseResetIf15AI>();
 		r.hud.position.gameObject.AddComponent<MovePositionIf15AI>();
 		SchemeAndSensitivity(r.pauseScreen, r.controls.GetComponent<SyncControllerType>(), r.accelerometer, new Vector3(0, -40, 10));
@@ -63,13 +65,14 @@ public static partial class Scenes
 	}
 }
 
-// What the race camera shows of the player's car, the world it drives in and its first rival, as three lines of text.
+// What the race camera shows of the player's car, the world it drives in, its first rival and the grid before the start, as lines of text.
 public class Dashboard : MonoBehaviour
 {
 	public static readonly string[] Views = { "far chase", "chase", "bonnet", "bumper" };
 	public ToggleCam cams;
 	public AccelerometerControls tilt;
-	public TextMesh text, world, rival;
+	public TextMesh text, world, rival, grid;
+	public Transform[] hudParts;
 	static readonly FieldInfo scale = typeof(AccelerometerControls).GetField("accelerometerScale", BindingFlags.NonPublic | BindingFlags.Instance);
 
 	public void Update()
@@ -88,5 +91,16 @@ public class Dashboard : MonoBehaviour
 			cull == null ? "" : string.Join(" ", cull.cullableMeshes.Where(m => m.enabled).Select(m => m.name.Replace("scenery", ""))));
 		CarV3 ai = TrackData.Instance == null ? null : TrackData.Instance.Cars.FirstOrDefault(c => !c.isPlayer);
 		rival.text = ai == null ? "" : string.Format(CultureInfo.InvariantCulture, "{0}: drag {1:0.####} angular drag {2:0.##} mass {3:0}", ai.name, ai.body.drag, ai.body.angularDrag, ai.body.mass);
+		// Before the start: the cars by grid place (GridGap apart back from 8 before the line), and where the HUD's career moves put its parts.
+		RaceTimer clock = FindObjectOfType(typeof(RaceTimer)) as RaceTimer;
+		grid.text = "";
+		if (ai != null && clock.TimeNow <= 0)
+		{
+			SmoothedPath path = TrackData.Instance.path;
+			Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+			grid.text = string.Join(", ", TrackData.Instance.Cars.Select(c => new { c.name, place = Mathf.RoundToInt((path.Length - 8 - path.ClosestDistanceAlong(c.transform, ref cache, out _)) / Scenes.GridGap) + 1 })
+				.OrderBy(c => c.place).Select(c => c.place + " " + c.name)) + string.Format(CultureInfo.InvariantCulture, "; hud position x {0:0}, pause x {1:0}",
+				hudParts[0].localPosition.x, hudParts[1].localPosition.x);
+		}
 	}
 }

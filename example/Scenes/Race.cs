@@ -14,6 +14,7 @@ public static partial class Scenes
 	public static readonly string[] CarNames = { "stinger", "duke", "goliath" };
 	public static readonly string[] CarMarkers = { "STIN", "dukesingle", "goliathsingle" };
 	public const int GridSize = 6, Laps = 2;
+	public const float GridGap = 3.5f;
 	public static int TrackLayer => LayerMask.NameToLayer("track");
 	public static int CarLayer => LayerMask.NameToLayer("car");
 	public static int WallLayer => LayerMask.NameToLayer("wall");
@@ -74,22 +75,24 @@ public static partial class Scenes
 		track.recordTableName = name;
 		track.dustColours = Enumerable.Repeat(new Color(0.5f, 0.4f, 0.3f, 1), 5).ToArray();
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
-		track.gridPositions = new Transform[GridSlots];
+		Transform[] slots = new Transform[GridSlots];
 		for (int i = 0; i < GridSlots; i++)
 		{
-			float back = path.Length - 8 - 5 * i;
+			float back = path.Length - 8 - GridGap * i;
 			Vector3 at = path.PositionAtDistanceAlong(back, ref cache), ahead = path.PositionAtDistanceAlong(back + 1, ref cache);
 			Transform grid = Build.Obj("grid" + i, root.transform, Vector3.zero).transform;
 			grid.position = at + Vector3.Cross(Vector3.up, ahead - at).normalized * (i % 2 == 0 ? 3 : -3);
 			grid.LookAt(grid.position + ahead - at);
-			track.gridPositions[i] = grid;
+			slots[i] = grid;
 		}
+		// The career race's grid is all the numbered slots (its scripts move them), the other races' the first GridSize.
+		track.gridPositions = GameObject.Find("career1") != null ? slots : slots.Take(GridSize).ToArray();
 		Build.Add<RaceTracker>(root);
 		CullHandler cull = Build.Add<CullHandler>(root);
 		cull.path = path;
 		cull.cullableMeshes = new MeshRenderer[0];
 		FinishFlag(root.transform, path);
-		TrackBehaviours(track, name);
+		TrackBehaviours(track, name, slots);
 		return track;
 	}
 

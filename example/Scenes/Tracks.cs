@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	public const int GridSlots = 20, CareerAI = 15, Scenery = 8, CullRegions = 4;
-	// Trigger zones along the path, evenly from 5% to 77% of it (clear of the grid): name, tag the cars' scripts test, zone script.
+	// Trigger zones along the path, evenly from 5% to 61% of it (clear of the full grid): name, tag the cars' scripts test, zone script.
 	static readonly string[][] Zones =
 	{
 		new[] { "drift_zone", "DriftZone", "" },
@@ -23,7 +23,7 @@ public static partial class Scenes
 
 	public static float ZoneFraction(string name)
 	{
-		return 0.05f + 0.09f * System.Array.FindIndex(Zones, z => z[0] == name);
+		return 0.05f + 0.07f * System.Array.FindIndex(Zones, z => z[0] == name);
 	}
 
 	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script", then the x, z
@@ -35,8 +35,8 @@ public static partial class Scenes
 	};
 
 	// What the editor put on a track scene beside its path and grid: called by Track(name). The grid's slots are numbered as
-	// the original's 20-car grid; single-player fills the first GridSize, the second career season 1 + CareerAI.
-	public static void TrackBehaviours(TrackData track, string name)
+	// the original's 20-car grid; the second career season fills 1 + CareerAI of them.
+	public static void TrackBehaviours(TrackData track, string name, Transform[] slots)
 	{
 		GameObject root = track.gameObject;
 		root.AddComponent<SlowDownOnGrass>();
@@ -44,7 +44,6 @@ public static partial class Scenes
 		root.AddComponent<Skyshape>().fogColour = new Color(0.7f, 0.8f, 0.9f, 1);
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
 		SmoothedPath path = track.path;
-		Transform[] slots = track.gridPositions;
 		for (int i = 0; i < slots.Length; i++)
 		{
 			slots[i].name = (i + 1).ToString();
@@ -80,7 +79,7 @@ public static partial class Scenes
 			GameObject zone = Build.Obj(z[0], root.transform, Vector3.zero);
 			zone.transform.position = p + Vector3.up * 3;
 			BoxCollider box = zone.AddComponent<BoxCollider>();
-			box.size = new Vector3(16, 5.8f, 16);
+			box.size = new Vector3(12, 5.8f, 12);
 			box.isTrigger = true;
 			zone.tag = z[1];
 			if (z[2] != "")
