@@ -42,13 +42,11 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public void AddClip(string name, float length) { states.Add(new AnimationState { name = name, length = length }); }
 		public void Stop() { foreach (AnimationState s in states) Halt(s); }
 		static void Halt(AnimationState s) { s.enabled = false; s.time = 0; }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation); }
-		public void CrossFade(string animation) { Play(animation); }
 
 		public bool Play(string animation, PlayMode mode)
 		{

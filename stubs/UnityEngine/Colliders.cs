@@ -89,7 +89,6 @@ namespace UnityEngine
 	{
 		public float radius = 0.5f, suspensionDistance = 0.1f, motorTorque, brakeTorque, steerAngle;
 		public float rpm { get; private set; }
-		public bool isGrounded => grounded;
 		internal bool grounded;
 		WheelHit last;
 

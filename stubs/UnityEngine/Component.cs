@@ -25,7 +25,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
         public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string tag) => go.tag == tag;
 
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);

@@ -50,8 +50,6 @@ namespace UnityEngine
                     }
             }
         }
-        public bool activeSelf => on;
-        public bool activeInHierarchy => on;
         public void SetActiveRecursively(bool state) {
             active = state;
             foreach (Transform k in tr.kids.ToArray()) k.go.SetActiveRecursively(state);

@@ -52,29 +52,7 @@ namespace UnityEngine
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
 
-        public float SqrDistance(Vector3 p)
-        {
-            Vector3 d = Vector3.Max(Vector3.Max(min - p, p - max), Vector3.zero);
-            return d.sqrMagnitude;
-        }
 
-        // Slab test; distance is negative when the ray starts inside.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            for (int i = 0; i < 3; i++) {
-                if (d[i] == 0) {
-                    if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0; return false; }
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                near = Math.Max(near, Math.Min(t1, t2));
-                far = Math.Min(far, Math.Max(t1, t2));
-            }
-            distance = near;
-            return near <= far && far >= 0;
-        }
 
         public override string ToString() => "Center: " + center + ", Extents: " + extents;
     }
@@ -86,7 +64,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 
         public Vector3 direction { get => dir; set => dir = value.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
 
         public override string ToString() => "Origin: " + origin + ", Dir: " + dir;
     }

@@ -30,7 +30,6 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation { mb = this, method = methodName, at = Time.now + time, repeat = repeatRate });
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => !i.dead && i.mb == this && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine, null);
         public Coroutine StartCoroutine(string methodName) {

@@ -107,7 +107,6 @@ namespace UnityEngine
 
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
 
 		public static int NameToLayer(string layerName)
 		{

@@ -28,7 +28,6 @@ namespace UnityEngine
             set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
@@ -82,7 +81,6 @@ namespace UnityEngine
             ls = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
         }
         public Transform root => par == null ? this : par.root;
-        public int childCount => kids.Count;
         public int GetChildCount() => kids.Count;
         public Transform GetChild(int index) => kids[index];
         public Transform Find(string name) {
@@ -94,9 +92,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) => Find(name);
-        public void DetachChildren() {
-            foreach (Transform k in kids.ToArray()) k.parent = null;
-        }
         public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         internal void Tree(List<GameObject> l) {
