@@ -5,23 +5,21 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
+	public enum AnimationPlayMode { Stop = 0 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	[Serializable]
 	public class AnimationState : TrackedReference
 	{
 		public string name;
-		public float length, speed = 1;
+		public float length;
 		public int layer;
 		public AnimationBlendMode blendMode;
-		public WrapMode wrapMode;
 		float t0, start;
 		bool on;
 
-		float Now { get { return on ? t0 + (Time.time - start) * speed : t0; } }
-		void Settle() { if (on && wrapMode <= WrapMode.Once && (speed < 0 ? Now <= 0 : Now >= length)) { on = false; t0 = 0; } }
+		float Now { get { return on ? t0 + Time.time - start : t0; } }
+		void Settle() { if (on && Now >= length) { on = false; t0 = 0; } }
 
 		public float time
 		{
@@ -41,7 +39,6 @@ namespace UnityEngine
 		List<AnimationState> states = new List<AnimationState>();
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
-		public bool isPlaying { get { return states.Exists(s => s.enabled); } }
 		public void AddClip(string name, float length) { states.Add(new AnimationState { name = name, length = length }); }
 		public void Stop() { foreach (AnimationState s in states) Halt(s); }
 		static void Halt(AnimationState s) { s.enabled = false; s.time = 0; }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static int loadedLevel { get; internal set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.IPhonePlayer;
-        public static bool isPlaying => true;
 
         static bool Known(string name) {
             if (Engine.builders.ContainsKey(name)) return true;
@@ -35,7 +34,5 @@ namespace UnityEngine
             Engine.additive.Add(new System.Collections.Generic.KeyValuePair<string, AsyncOperation>(levelName, op));
             return op;
         }
-
-        public static void Quit() => Host.Quit();
     }
 }

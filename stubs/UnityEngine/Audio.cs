@@ -16,8 +16,6 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
 		public bool loop, bypassEffects;
 		public int priority = 128;
-		public AudioClip lastOneShot;
-		public float lastOneShotVolume;
 		bool on;
 		float started;
 
@@ -28,6 +26,6 @@ namespace UnityEngine
 
 		public void Play() { on = true; started = Time.realtimeSinceStartup; }
 		public void Stop() { on = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; lastOneShotVolume = volumeScale; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

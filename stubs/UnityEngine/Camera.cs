@@ -9,8 +9,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
+        public float nearClipPlane { get; } = 0.3f;
+        public float farClipPlane { get; } = 1000;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public float aspect => (float)Screen.width / Screen.height;

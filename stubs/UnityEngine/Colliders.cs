@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		public Collider() { all.Add(this); }
 
-		public PhysicMaterial material { get => mat ?? (mat = new PhysicMaterial()); set => mat = value; }
+		public PhysicMaterial material => mat ?? (mat = new PhysicMaterial());
 
 		public Rigidbody attachedRigidbody
 		{
@@ -74,8 +74,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get => lc; set => lc = value; }
-		public Vector3 size { get => ls; set => ls = value; }
+		public Vector3 center { set => lc = value; }
+		public Vector3 size { set => ls = value; }
 	}
 
 	public struct WheelHit

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Component (Unity is not on this machine): a part of a GameObject, with its look-ups.
-using System;
-
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
@@ -18,17 +16,11 @@ namespace UnityEngine
         public Renderer renderer => GetComponent<Renderer>();
         public AudioSource audio => GetComponent<AudioSource>();
         public Animation animation => GetComponent<Animation>();
-        public Camera camera => GetComponent<Camera>();
 
         public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
         public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
     }
 }

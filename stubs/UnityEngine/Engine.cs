@@ -175,7 +175,7 @@ namespace UnityEngine
                     }
             m ??= h.none;
             if (m == null) return false;
-            if (Run(mb, m, args) is IEnumerator e) Start(mb, e, null);
+            if (Run(mb, m, args) is IEnumerator e) Start(mb, e);
             return true;
         }
 
@@ -208,8 +208,8 @@ namespace UnityEngine
 
         // Coroutines: run to the first yield at once; a nested IEnumerator runs to its end first; one waiting on a
         // finished coroutine goes on at once.
-        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine, string name) {
-            var c = new Coroutine { owner = mb, name = name };
+        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine) {
+            var c = new Coroutine { owner = mb };
             c.stack.Push(routine);
             routines.Add(c);
             Step(c);

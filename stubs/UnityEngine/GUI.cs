@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
+	public enum ScaleMode { ScaleAndCrop = 1 }
 
 	[Serializable]
 	public class GUIContent
@@ -30,7 +30,7 @@ namespace UnityEngine
 		}
 
 		public static List<Drawn> record = new List<Drawn>();
-		public static GUISkin skin { get; set; }
+		public static GUISkin skin { set { } }
 		public static bool changed { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		static GameObject who;

@@ -19,14 +19,10 @@ namespace UnityEngine
         }
         bool on = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) {
             this.name = name;
             all.Add(this);
             tr = (Transform)Attach(new Transform());
-        }
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (Type t in components) AddComponent(t);
         }
         internal GameObject(bool bare) { all.Add(this); }
 
@@ -88,7 +84,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>() where T : Component => components.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray();
         public T GetComponentInChildren<T>() where T : Component {
             foreach (T c in InChildren<T>(false)) return c;
             return null;
@@ -104,7 +99,6 @@ namespace UnityEngine
         }
 
         // Messages go to every MonoBehaviour of an active object, enabled or not, as in Unity.
-        public void SendMessage(string methodName) => SendMessage(methodName, Engine.NoArg, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, Engine.NoArg, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) {

@@ -14,7 +14,6 @@ namespace UnityEngine
         }
         public int fingerId { get; }
         public Vector2 position { get; }
-        public Vector2 deltaPosition { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -28,12 +27,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
 
         internal static void Set(Touch[] t) {
-            t = (Touch[])t.Clone();
-            for (int i = 0; i < t.Length; i++)
-                foreach (Touch p in touches)
-                    if (p.fingerId == t[i].fingerId)
-                        t[i].deltaPosition = new Vector2(t[i].position.x - p.position.x, t[i].position.y - p.position.y);
-            touches = t;
+            touches = (Touch[])t.Clone();
         }
 
         // After a frame a finger that stays down is Stationary and a lifted one is gone; a keyboard given text closes.

@@ -28,19 +28,10 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation { mb = this, method = methodName, at = Time.now + time, repeat = repeatRate });
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) {
-            var m = Engine.Lookup(GetType(), methodName).none;
-            return m == null ? null : Engine.Start(this, (IEnumerator)Engine.Run(this, m, null), methodName);
-        }
-        // Unity: by name stops only the coroutines started by name.
-        public void StopCoroutine(string methodName) {
-            foreach (Coroutine c in Engine.routines.ToArray())
-                if (c.owner == this && c.name == methodName) Engine.Finish(c);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine);
+        // Unity: by name stops only the coroutines started by name, and none are.
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() {
             foreach (Coroutine c in Engine.routines.ToArray())
                 if (c.owner == this) Engine.Finish(c);
@@ -54,7 +45,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string name;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal double until;

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, VelocityChange = 2 }
 
 	public class PhysicMaterial : Object
 	{
@@ -21,8 +21,6 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-		public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
 	}
 
 	public class Collision
@@ -32,7 +30,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts { get; internal set; }
 		public Rigidbody rigidbody => collider.attachedRigidbody;
 		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-		public Transform transform => gameObject.transform;
 	}
 
 	public class Rigidbody : Component
@@ -45,8 +42,8 @@ namespace UnityEngine
 
 		public Rigidbody() { all.Add(this); }
 
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+		public Vector3 position => transform.position;
+		public Quaternion rotation => transform.rotation;
 		public Vector3 worldCenterOfMass => transform.position + transform.rotation * centerOfMass;
 
 		public Vector3 inertiaTensor
@@ -64,19 +61,19 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) force /= mass;
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) dvs += force; else dv += force;
+			if (mode == ForceMode.Force) dvs += force / mass; else dv += force;
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse)
+			if (mode != ForceMode.Force)
 			{
-				Quaternion r = transform.rotation;
-				Vector3 l = Quaternion.Inverse(r) * torque, i = inertiaTensor;
-				torque = r * new Vector3(l.x / Mathf.Max(i.x, 1e-4f), l.y / Mathf.Max(i.y, 1e-4f), l.z / Mathf.Max(i.z, 1e-4f));
+				dw += torque;
+				return;
 			}
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) dws += torque; else dw += torque;
+			Quaternion r = transform.rotation;
+			Vector3 l = Quaternion.Inverse(r) * torque, i = inertiaTensor;
+			dws += r * new Vector3(l.x / Mathf.Max(i.x, 1e-4f), l.y / Mathf.Max(i.y, 1e-4f), l.z / Mathf.Max(i.z, 1e-4f));
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)

@@ -36,7 +36,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Deg360(double rad)
@@ -87,21 +86,9 @@ namespace UnityEngine
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = MathF.Min(MathF.Abs(Dot(a, b)), 1);
-            return d > 1 - 1e-6f ? 0 : MathF.Acos(d) * 2 * Mathf.Rad2Deg;
-        }
-
         static Quaternion Norm(Quaternion q) { float m = MathF.Sqrt(Dot(q, q)); return m < 1e-5f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m); }
         static Quaternion Mix(Quaternion a, float wa, Quaternion b, float wb) =>
             new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return Norm(Mix(a, 1 - t, b, Dot(a, b) < 0 ? -t : t));
-        }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
@@ -112,7 +99,6 @@ namespace UnityEngine
             float th = MathF.Acos(d), s = MathF.Sin(th);
             return Norm(Mix(a, MathF.Sin((1 - t) * th) / s, b, sign * MathF.Sin(t * th) / s));
         }
-
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -130,9 +116,6 @@ namespace UnityEngine
                 (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
 
@@ -143,10 +126,9 @@ namespace UnityEngine
     {
         Floats16 m;  // column-major like Unity: index = row + 4 * column
 
-        public float this[int i] { get => m[i]; set => m[i] = value; }
+        public float this[int i] { set => m[i] = value; }
         public float this[int row, int col] { get => m[row + col * 4]; set => m[row + col * 4] = value; }
 
-        public static Matrix4x4 zero => new Matrix4x4();
         public static Matrix4x4 identity { get { var r = new Matrix4x4(); r[0] = r[5] = r[10] = r[15] = 1; return r; } }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -173,6 +155,5 @@ namespace UnityEngine
             Vector4.Dot(a.GetRow(0), v), Vector4.Dot(a.GetRow(1), v), Vector4.Dot(a.GetRow(2), v), Vector4.Dot(a.GetRow(3), v));
 
         public Vector3 MultiplyPoint3x4(Vector3 p) => this * new Vector4(p.x, p.y, p.z, 1);
-
     }
 }

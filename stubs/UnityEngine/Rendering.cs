@@ -42,12 +42,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 
-		public Material[] materials
-		{
-			get { for (int i = 0; i < sharedMaterials.Length; i++) Own(i); return sharedMaterials; }
-			set { sharedMaterials = value; }
-		}
-
 		Material Own(int i)
 		{
 			Material m = sharedMaterials[i];

@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         public static int width => 480;
         public static int height => 320;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { set { } }
     }
 
     public static class SleepTimeout

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float time => (float)(inFixed ? fixedNow : now);
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)fixedNow;
         public static float timeScale { get; set; } = 1;
         public static float timeSinceLevelLoad => (float)(now - levelStart);
         public static float realtimeSinceStartup => (float)real;
