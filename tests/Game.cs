@@ -11,10 +11,12 @@ public static class Game
 	static readonly string prefs = Path.Combine(Path.GetTempPath(), "racer-tests-" + Environment.ProcessId + ".json");
 	static bool registered;
 
-	// Everything gone, PlayerPrefs empty unless `keepPrefs`, then `scene` loaded and one frame run.
-	public static void Start(string scene, bool keepPrefs = false)
+	// Everything gone, PlayerPrefs empty unless `keepPrefs`, signed in to Game Center as `player` (else signed out),
+	// then `scene` loaded and one frame run.
+	public static void Start(string scene, bool keepPrefs = false, string player = null)
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+		Environment.SetEnvironmentVariable("GAMECENTER_PLAYER", player);
 		Host.Reset();
 		if (!keepPrefs && File.Exists(prefs))
 		{

@@ -65,7 +65,7 @@ public class MultiplayerTests
 	// The Menu's multiplayer page: a track, matchmaking for `players`; the peers join; all reach the lobby.
 	static Peer[] Lobby(int players)
 	{
-		Game.Start("Menu");
+		Game.Start("Menu", player: "G:1000");
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", port.ToString());
 		Phone.Run("tap multiplayer");
 		Phone.Run("tap match_tracks");

@@ -58,6 +58,7 @@ public class RaceTests
 	{
 		Game.Start("Menu");
 		PlayerPrefs.SetInt(Scenes.AutoAccelerateKey, 1);
+		PlayerPrefs.SetString(Scenes.PlayerNameKey, "Ann");
 		foreach (string command in new[] { "tap singleplayer", "swipe tracks -200 0", "wait 1", "tap tracks", "tap ai_down", "tap ai_down", "tap ai_down", "tap start", "tilt -0.7 -1 0" })
 		{
 			Phone.Run(command);
@@ -82,7 +83,7 @@ public class RaceTests
 		RecordHolder.Instance.OnQueriedDataReady += (store, table, data) => rows = data;
 		RecordHolder.Instance.Query("local", "alpine");
 		Host.RunFrames(2);
-		Assert.Contains(rows, r => r.name == ids[player].ToLower() && r.score == System.Convert.ToInt64(race.CarData(player).TotalTime * 100));
+		Assert.Contains(rows, r => r.name == "ann" && r.score == System.Convert.ToInt64(race.CarData(player).TotalTime * 100));
 	}
 
 	[Fact]

@@ -75,7 +75,7 @@ public class RecordsTests
 	[Fact]
 	public void ARaceAtAnotherLapCountIsNotRecorded()
 	{
-		Game.Start("Menu");
+		Game.Start("Menu", player: "G:1000");
 		PlayerPrefs.SetInt(Scenes.AutoAccelerateKey, 1);
 		GameCenterBinding.reportedScores.Clear();
 		foreach (string command in new[] { "tap singleplayer", "swipe tracks -200 0", "wait 1", "tap tracks", "tap laps_up", "tap ai_down", "tap ai_down", "tap ai_down", "tap start", "tilt -0.7 -1 0", "wait 100" })
@@ -108,13 +108,9 @@ public class RecordsTests
 	public void GameCenterGetsTheScoreOnlyOnceSignedIn()
 	{
 		Game.Start("Menu");
-		Host.Reset();
-		Host.Load("Menu");
 		GameCenterBinding.reportedScores.Clear();
 		RecordHolder.Instance.Submit(Race("oval", "ann", 90, 30, 0));
-		Assert.Empty(GameCenterBinding.reportedScores);
-		Host.Frame();
-		Assert.True(AuthenticateGameCenter.Instance.Authenticated);
+		Game.Start("Menu", player: "G:1000");
 		RecordHolder.Instance.Submit(Race("oval", "ann", 80, 30, 0));
 		Assert.Equal(new[] { ("racer.oval", 8000L) }, GameCenterBinding.reportedScores);
 	}

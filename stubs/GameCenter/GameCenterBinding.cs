@@ -1,5 +1,6 @@
 // Stand-in for Prime31's Game Center plugin (GameCenterBinding): the local player from GAMECENTER_PLAYER /
-// GAMECENTER_ALIAS, player data from the aliases the relay told, scores kept in reportedScores.
+// GAMECENTER_ALIAS (signed out, an empty id, without GAMECENTER_PLAYER), player data from the aliases the relay
+// told, scores kept in reportedScores.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +10,7 @@ public class GameCenterBinding
 
 	public static string playerIdentifier()
 	{
-		return Env("GAMECENTER_PLAYER", "G:1000");
+		return Env("GAMECENTER_PLAYER", "");
 	}
 
 	public static string playerAlias()
