@@ -134,7 +134,7 @@ public static class Phone
 		return null;
 	}
 
-	// The loaded scene and every text in view: TextMesh, CustomFont, GUI labels and buttons, with its object's name.
+	// The loaded scene and every text in view: TextMesh, CustomFont, GUI labels, buttons and scrollbar values, with its object's name.
 	public static string Screen()
 	{
 		List<KeyValuePair<Vector2, string>> texts = new List<KeyValuePair<Vector2, string>>();

@@ -1,4 +1,4 @@
-// The library example (issue 11): Simple GUI buttons pressed through a scaled SGUIRoot, and the state manager.
+// The library example (issue 11): Simple GUI buttons pressed and a scrollbar dragged through a scaled SGUIRoot, and the state manager.
 using System;
 using System.IO;
 using System.Linq;
@@ -38,6 +38,17 @@ public class LibraryTests
 		Assert.Equal("OnButtonDown hold", held[0]);
 		Assert.Equal(new[] { "OnButtonHeld hold" }, held.Skip(1).Take(held.Length - 2).Distinct());
 		Assert.Equal("OnButtonUp hold", held.Last());
+	}
+
+	[Fact]
+	public void ASwipeAlongTheScrollbarMovesItsValueWithinTheRangeLessTheThumb()
+	{
+		Game.Start("library");
+		SGUIScrollbar bar = GameObject.Find("scrollbar").GetComponent<SGUIScrollbar>();
+		Phone.Run("swipe scrollbar 100 0");
+		Assert.Equal(100f / 3, bar.value, 3);
+		Phone.Run("swipe scrollbar 1000 0");
+		Assert.Equal(90, bar.value);
 	}
 
 	[Fact]

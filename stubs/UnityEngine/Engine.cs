@@ -154,10 +154,14 @@ namespace UnityEngine
             return h;
         }
 
+        // What a receiver draws in OnGUI is its own (GUI.Drawn.owner).
         internal static bool Send(GameObject go, string method, object arg) {
             bool any = false;
+            GameObject sender = GUI.who;
+            GUI.who = go;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) any |= Call(mb, method, arg);
+            GUI.who = sender;
             return any;
         }
 

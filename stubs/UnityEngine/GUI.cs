@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI (Unity is not on this machine): draws nothing, keeps what a frame draws, answers buttons from touches.
+// Stand-in for UnityEngine's immediate-mode GUI (Unity is not on this machine): draws nothing, keeps what a frame draws, answers buttons and scrollbars from touches.
 using System;
 using System.Collections.Generic;
 
@@ -33,11 +33,13 @@ namespace UnityEngine
 		public static GUISkin skin { set { } }
 		public static bool changed { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		static GameObject who;
+		internal static GameObject who;
 		static Vector2 offset;
 		static Stack<Vector2> offsets = new Stack<Vector2>();
 		static TouchScreenKeyboard keyboard;
-		static Rect editing;
+		static Rect editing, dragging;
+		static Vector2 grab;
+		static float grabbed;
 
 		internal static GameObject owner
 		{
@@ -112,8 +114,33 @@ namespace UnityEngine
 			}
 			return text;
 		}
-		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return value; }
-		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue, GUIStyle style) { return value; }
+		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return Scrollbar("HorizontalScrollbar", position, value, size, leftValue, rightValue, false); }
+		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue, GUIStyle style) { return Scrollbar("VerticalScrollbar", position, value, size, topValue, bottomValue, true); }
+
+		// A finger that lands on the bar drags the value along it: the bar's length is the whole range, the thumb `size` of it.
+		static float Scrollbar(string kind, Rect position, float value, float size, float start, float end, bool vertical)
+		{
+			Rect r = Draw(kind, position, null);
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				Touch t = Input.GetTouch(i);
+				Vector2 p = new Vector2(t.position.x, Screen.height - t.position.y);
+				if (t.phase == TouchPhase.Began && p.x >= r.x && p.x < r.xMax && p.y >= r.y && p.y < r.yMax)
+				{
+					dragging = r;
+					grab = p;
+					grabbed = value;
+				}
+				else if (dragging.Equals(r) && t.phase != TouchPhase.Stationary)
+				{
+					float moved = vertical ? (p.y - grab.y) / r.height : (p.x - grab.x) / r.width;
+					value = Mathf.Clamp(grabbed + moved * (end - start), Mathf.Min(start, end), Mathf.Max(start, end) - size);
+					if (t.phase == TouchPhase.Ended) dragging = new Rect();
+				}
+			}
+			record[record.Count - 1].text = value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+			return value;
+		}
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar)
 		{
