@@ -110,17 +110,11 @@ public static partial class Scenes
 			CullRegion region = Build.Obj("cull_region" + k, cull.transform, Vector3.zero).AddComponent<CullRegion>();
 			region.path = path;
 			region.range = new Mathfx.Range(path.Length * k / CullRegions, path.Length * (k + 1) / CullRegions);
-			// The editor's bake (CalculateBounds): the stretch's bounds, a tenth of the handler's padding around, -5..20 high.
-			Bounds b = new Bounds(path.PositionAtDistanceAlong(region.range.min, ref cache), Vector3.zero);
-			for (int i = 1; i <= 10; i++)
-			{
-				b.Encapsulate(path.PositionAtDistanceAlong(Mathf.Lerp(region.range.min, region.range.max, i / 10f), ref cache));
-			}
-			float pad = cull.padding * 0.1f;
-			b.min = new Vector3(b.min.x - pad, -5, b.min.z - pad);
-			b.max = new Vector3(b.max.x + pad, 20, b.max.z + pad);
-			region.center = b.center;
-			region.size = b.size;
+			// The editor's bake: the stretch's bounds, -5..20 high; its log (a line a step) went to the editor's console.
+			System.IO.TextWriter console = System.Console.Out;
+			System.Console.SetOut(System.IO.TextWriter.Null);
+			region.CalculateBounds(-5, 20, cull.padding);
+			System.Console.SetOut(console);
 			region.FindMeshes(cull.cullableMeshes);
 			cull.regions.Add(region);
 		}

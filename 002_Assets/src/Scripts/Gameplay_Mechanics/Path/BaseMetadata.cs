@@ -1,4 +1,4 @@
-// Missing from the first commit: data a path's control points carry, interpolated along the path.
+// Data a path's control points carry, interpolated along the path.
 using System;
 
 using UnityEngine;

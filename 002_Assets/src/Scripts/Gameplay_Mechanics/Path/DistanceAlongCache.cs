@@ -1,4 +1,4 @@
-// Missing from the first commit: where a query last landed on a SmoothedPath, so the next search starts there.
+// Where a query last landed on a SmoothedPath, so the next search starts there.
 using System;
 
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Missing from the first commit: the component on a path control point that holds its metadata.
+// The component on a path control point that holds its metadata.
 using UnityEngine;
 
 using Melrera.Path;

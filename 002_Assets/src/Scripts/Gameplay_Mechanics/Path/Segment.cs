@@ -1,4 +1,4 @@
-// Missing from the first commit: one stretch of a SmoothedPath between two control points.
+// One stretch of a SmoothedPath between two control points.
 using UnityEngine;
 
 namespace Melrera.Path

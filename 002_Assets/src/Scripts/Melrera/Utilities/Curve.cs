@@ -1,4 +1,4 @@
-// Missing from the first commit: a tunable response curve (speed -> torque, steering, rpm, boost, ...).
+// A tunable response curve (speed -> torque, steering, rpm, boost, ...).
 using System;
 using UnityEngine;
 

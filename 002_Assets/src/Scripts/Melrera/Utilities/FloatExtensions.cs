@@ -1,4 +1,4 @@
-// Missing from the first commit: t.Lerp(from, to) as IntelligentAI calls it.
+// t.Lerp(from, to) as IntelligentAI calls it.
 using UnityEngine;
 
 public static class FloatExtensions

@@ -1,4 +1,4 @@
-// Missing from the first commit: the Unify-wiki Mathfx helpers as this project extended them.
+// The Unify-wiki Mathfx helpers as this project extended them.
 using System;
 using UnityEngine;
 

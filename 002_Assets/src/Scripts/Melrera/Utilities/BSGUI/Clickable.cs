@@ -6,7 +6,6 @@ public class Clickable : MonoBehaviour
 	public delegate void ClickHandler(Clickable sender, TouchTracker.TouchData touch, Vector3 hitPoint, ClickedEvent type);
 	public event ClickHandler clickChanged;
 	public event ClickHandler enterChanged;
-	public Camera viewCamera;
 	
 	TouchTracker tracker;
 	Camera cam;
@@ -39,7 +38,7 @@ public class Clickable : MonoBehaviour
 			{
 				if (tracker[i].state == TouchPhase.Began)
 				{
-					cam = viewCamera != null ? viewCamera : FindCamera();
+					cam = FindCamera();
 					if (Cast(tracker[i]))
 					{
 						pressing = tracker[i];
