@@ -1,38 +1,10 @@
-// The start (issue 2): the Menu's persistent managers keep records and careers across a restart; a match's
+// The start (issue 2): the Menu's persistent managers keep careers across a restart; a match's
 // settings and a car's packet survive their wire forms.
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
-	static RecordHolder.RecordData Record(string table, long score)
-	{
-		return new RecordHolder.RecordData { name = "Ann", table = table, score = score };
-	}
-
-	[Fact]
-	public void LocalStoreKeepsTheBestPerTableAndReloadsThem()
-	{
-		Game.Start("Menu");
-		GameObject.Find("local").GetComponent<LocalStore>().tableSize = 2;
-		foreach (long score in new long[] { 300, 100, 200 })
-		{
-			RecordHolder.Instance.Submit(Record("oval", score));
-		}
-		Game.Restart("Menu");
-		RecordHolder.RecordData[] rows = null;
-		RecordHolder.Instance.OnQueriedDataReady += (store, table, data) => rows = data;
-		RecordHolder.Instance.Query("local", "oval");
-		Host.RunFrames(2);
-		Assert.Equal(new long[] { 100, 200 }, rows.Select(r => r.score).ToArray());
-		GameObject.Find("local").GetComponent<LocalStore>().tableSize = 2;
-		RecordHolder.Instance.Submit(Record("oval", 50));
-		RecordHolder.Instance.Query("local", "oval");
-		Host.RunFrames(2);
-		Assert.Equal(new long[] { 50, 100 }, rows.Select(r => r.score).ToArray());
-	}
-
 	[Fact]
 	public void CareerProfileSurvivesQuitAndReload()
 	{

@@ -1,5 +1,5 @@
 // The tracks' own behaviours (issue 10): a car through a drift zone and a gravity zone in the race, then the rules:
-// DifficultyBalancing's drag by track and car marker, CarSwap's exchange of grid places, the cull handler's counting.
+// DifficultyBalancing's drag by track and car marker, CarSwap's exchange of grid places, culling by the player's region.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -112,19 +112,24 @@ public class TrackTests
 	[Fact]
 	public void CullHandlerShowsAMeshWhileAnyRegionHoldingItHoldsThePlayer()
 	{
-		CullHandler cull = Scene<CullHandler>(0, "cull");
-		MeshRenderer mesh = cull.gameObject.AddComponent<MeshRenderer>();
-		cull.cullableMeshes = new[] { mesh };
+		CullHandler cull = Scene<CullHandler>(0, "player", "cull");
+		cull.playerCar = Find("player");
+		cull.cullableMeshes = new[] { cull.gameObject.AddComponent<MeshRenderer>() }; // a unit box at (0, 0, 10)
+		foreach (float x in new[] { 0f, 5f }) // two regions around it, x -5..5 and 0..10
+		{
+			CullRegion region = cull.gameObject.AddComponent<CullRegion>();
+			region.center = new Vector3(x, 0, 10);
+			region.size = new Vector3(10, 10, 10);
+			region.FindMeshes(cull.cullableMeshes);
+			cull.regions.Add(region);
+		}
 		cull.Begin();
-		Assert.False(mesh.enabled);
-		cull.AddRef(mesh);
-		cull.AddRef(mesh);
-		cull.SubRef(mesh);
-		Assert.True(mesh.enabled);
-		cull.SubRef(mesh);
-		Assert.False(mesh.enabled);
-		cull.SubRef(mesh);
-		cull.AddRef(mesh);
-		Assert.True(mesh.enabled);
+		bool[] shown = new[] { 2f, 8f, 20f, -3f }.Select(x =>
+		{
+			cull.playerCar.transform.position = new Vector3(x, 0, 10);
+			Host.RunSeconds(0.6f);
+			return cull.cullableMeshes[0].enabled;
+		}).ToArray();
+		Assert.Equal(new[] { true, true, false, true }, shown);
 	}
 }
