@@ -154,10 +154,14 @@ namespace UnityEngine
             return h;
         }
 
+        // What a receiver draws in OnGUI is its own (GUI.Drawn.owner).
         internal static bool Send(GameObject go, string method, object arg) {
             bool any = false;
+            GameObject sender = GUI.who;
+            GUI.who = go;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) any |= Call(mb, method, arg);
+            GUI.who = sender;
             return any;
         }
 
@@ -175,7 +179,7 @@ namespace UnityEngine
                     }
             m ??= h.none;
             if (m == null) return false;
-            if (Run(mb, m, args) is IEnumerator e) Start(mb, e, null);
+            if (Run(mb, m, args) is IEnumerator e) Start(mb, e);
             return true;
         }
 
@@ -208,8 +212,8 @@ namespace UnityEngine
 
         // Coroutines: run to the first yield at once; a nested IEnumerator runs to its end first; one waiting on a
         // finished coroutine goes on at once.
-        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine, string name) {
-            var c = new Coroutine { owner = mb, name = name };
+        internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine) {
+            var c = new Coroutine { owner = mb };
             c.stack.Push(routine);
             routines.Add(c);
             Step(c);
