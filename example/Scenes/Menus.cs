@@ -84,7 +84,7 @@ public static partial class Scenes
 		return page;
 	}
 
-	// A slider writing its category's PlayerPrefsFloat, which the pool reads (the first commit has no writer).
+	// A slider writing its category's PlayerPrefsFloat, which the pool reads (no script writes it).
 	static void VolumeSlider(Transform page, string category, float y)
 	{
 		PlayerPrefsFloat volume = new PlayerPrefsFloat { keyname = category + "_volume", defaultValue = 1f };
