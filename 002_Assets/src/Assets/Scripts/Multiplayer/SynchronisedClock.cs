@@ -42,6 +42,7 @@ public class SynchronisedClock : MonoBehaviour {
   public void OnLevelWasLoaded(int level) {
     if (Application.loadedLevelName == "Menu") {
       LockTime = false;
+      remoteTimes.Clear();
     }
   }
 
