@@ -24,7 +24,7 @@ public class MultiplayerTests
 		readonly TcpClient client = new TcpClient();
 		readonly StreamWriter writer;
 
-		public Peer(int players, uint mask)
+		public Peer()
 		{
 			client.Connect(IPAddress.Loopback, port);
 			writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
@@ -39,8 +39,9 @@ public class MultiplayerTests
 				catch (Exception) { } // closed
 			}) { IsBackground = true }.Start();
 			Line("hello", id, alias);
-			Line("find", players.ToString(), mask.ToString());
 		}
+
+		public void Find(int players, uint mask) => Line("find", players.ToString(), mask.ToString());
 
 		public void Send(string receiver, string method, string param) => Line("send", receiver, method, param);
 		public bool Got(string receiver, string method, string param) => received.Any(m => m[1] == receiver && m[2] == method && m[3] == param);
@@ -62,17 +63,18 @@ public class MultiplayerTests
 	static GameObject Shown(string name) => GameObject.Find(name);
 	static string Me => GameCenterBinding.playerIdentifier();
 
-	// The Menu's multiplayer page: a track, matchmaking for `players`; the peers join; all reach the lobby.
-	static Peer[] Lobby(int players)
+	// The Menu's multiplayer page: a track, matchmaking for `players`; the peers (or those of the `last` match) join; all reach the lobby.
+	static Peer[] Lobby(int players, Peer[] last = null)
 	{
-		Game.Start("Menu");
+		if (last == null) Game.Start("Menu");
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", port.ToString());
 		Phone.Run("tap multiplayer");
 		Phone.Run("tap match_tracks");
 		for (int i = 2; i < players; i++) Phone.Run("tap more_players");
 		Phone.Run("tap matchmaking");
 		Environment.SetEnvironmentVariable("GAMECENTER_PORT", null);
-		Peer[] all = Enumerable.Range(1, players - 1).Select(i => new Peer(players, MatchTracker.Instance.Data.BuildMask())).ToArray();
+		Peer[] all = last ?? Enumerable.Range(1, players - 1).Select(i => new Peer()).ToArray();
+		foreach (Peer peer in all) peer.Find(players, MatchTracker.Instance.Data.BuildMask());
 		// until the loading screen named "lobby" is gone: till then it, not the lobby, gets the messages to "lobby"
 		Until(() => Shown("player" + (players - 1) + "_name")?.GetComponent<TextMesh>().text.Length > 0 && !LoadingScreen.Instance.Loading);
 		foreach (Peer peer in all) peer.Send("MatchTracker", "ChooseCar", peer.id + "-0");
@@ -150,6 +152,22 @@ public class MultiplayerTests
 		Assert.Equal(new[] { all[0].alias.ToLower(), all[1].alias.ToLower(), "player" }, new[] { text("name0"), text("name1"), text("name2") });
 		Assert.Equal(new[] { "00.12.50", "00.12.52", "dnf" }, new[] { text("time0"), text("time1"), text("time2") });
 		Assert.All(all, p => Assert.True(p.Got("MatchOverMonitor", "NotifyTimeOut", Me)));
+		Dispose(all);
+	}
+
+	[Fact]
+	public void ASecondMatchWithThePeerOfTheFirstStartsAsTheFirstDid()
+	{
+		Peer[] all = Lobby(2);
+		Race(all);
+		all[0].Send("MatchTracker", "CatchPing", all[0].id + "-" + (Time.timeSinceLevelLoad + 10).ToString("0.00"));
+		Until(() => Time.timeScale > 1.4f); // the peer's clock is ahead
+		MatchTracker.Instance.Disconnect(); // the local player leaves first: no playerDisconnected comes for the peer
+		Host.Load("Menu");
+		Host.Frame();
+		Assert.Equal(1f, Time.timeScale); // the clock keeps no peer of the last match
+		Race(Lobby(2, all));
+		Assert.NotNull(Shown(all[0].id)); // both cars, as in the first
 		Dispose(all);
 	}
 
