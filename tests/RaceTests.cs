@@ -58,10 +58,13 @@ public class RaceTests
 	{
 		Game.Start("Menu");
 		PlayerPrefs.SetInt(Scenes.AutoAccelerateKey, 1);
-		foreach (string command in new[] { "tap singleplayer", "swipe tracks -200 0", "wait 1", "tap tracks", "tap ai_down", "tap ai_down", "tap ai_down", "tap start", "tilt -0.7 -1 0" })
+		foreach (string command in new[] { "tap singleplayer", "swipe tracks -200 0", "wait 1", "tap tracks" })
 		{
 			Phone.Run(command);
 		}
+		int shown = int.Parse(GameObject.Find("ai").GetComponent<TextMesh>().text);
+		Phone.Run("tap start");
+		Phone.Run("tilt -0.7 -1 0");
 		RaceTracker race = null;
 		bool complete = false;
 		RunUntil(() =>
@@ -75,8 +78,12 @@ public class RaceTests
 		Assert.True(complete);
 		Host.RunSeconds(6);
 		CarToGCId ids = Find<CarToGCId>();
-		Assert.Equal(4, race.Racers);
-		Assert.Equal(Enumerable.Range(0, 4).Select(i => ids[race.Car(i)].ToLower()), Find<Results>().table.Select(row => row.name.Text));
+		Assert.Equal(shown + 1, race.Racers);
+		// A row for every racer; those with a time are in the race's order (the others were still driving and may pass each other).
+		List<Results.Row> table = Find<Results>().table;
+		string[] timed = table.TakeWhile(row => row.time.Text != "").Select(row => row.name.Text).ToArray();
+		Assert.Equal(race.Racers, table.Count);
+		Assert.Equal(Enumerable.Range(0, timed.Length).Select(i => ids[race.Car(i)].ToLower()), timed);
 		CarV3 player = SingleWorldBuilder.Instance.PlayerCar;
 		RecordHolder.RecordData[] rows = null;
 		RecordHolder.Instance.OnQueriedDataReady += (store, table, data) => rows = data;

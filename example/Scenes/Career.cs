@@ -204,10 +204,10 @@ public static partial class Scenes
 	static Results CareerTable(RaceParts r, string prefix, float x)
 	{
 		Results table = Build.Obj(prefix + "table", r.resultsScreen, Vector3.zero).AddComponent<Results>();
-		table.table = Enumerable.Range(0, GridSize).Select(i => new Results.Row
+		table.table = Enumerable.Range(0, GridSlots).Select(i => new Results.Row
 		{
-			name = FontText(prefix + "name" + i, r.resultsScreen, new Vector3(x, 100 - 30 * i, 10), "", r.font),
-			time = FontText(prefix + "points" + i, r.resultsScreen, new Vector3(x + 80, 100 - 30 * i, 10), "", r.font),
+			name = FontText(prefix + "name" + i, r.resultsScreen, new Vector3(x, 115 - 12 * i, 10), "", r.font),
+			time = FontText(prefix + "points" + i, r.resultsScreen, new Vector3(x + 80, 115 - 12 * i, 10), "", r.font),
 		}).ToList();
 		return table;
 	}

@@ -13,7 +13,7 @@ public static partial class Scenes
 	public static readonly string[] TrackSlots = Tracks.SelectMany(t => new[] { t, t }).ToArray();
 	public static readonly string[] CarNames = { "stinger", "duke", "goliath" };
 	public static readonly string[] CarMarkers = { "STIN", "dukesingle", "goliathsingle" };
-	public const int GridSize = 6, Laps = 2;
+	public const int Laps = 2;
 	public const float GridGap = 3.5f;
 	public static int TrackLayer => LayerMask.NameToLayer("track");
 	public static int CarLayer => LayerMask.NameToLayer("car");
@@ -85,8 +85,7 @@ public static partial class Scenes
 			grid.LookAt(grid.position + ahead - at);
 			slots[i] = grid;
 		}
-		// The career race's grid is all the numbered slots (its scripts move them), the other races' the first GridSize.
-		track.gridPositions = GameObject.Find("career1") != null ? slots : slots.Take(GridSize).ToArray();
+		track.gridPositions = slots;
 		Build.Add<RaceTracker>(root);
 		CullHandler cull = Build.Add<CullHandler>(root);
 		cull.path = path;
@@ -101,10 +100,11 @@ public static partial class Scenes
 		return new Curve { xAxis = new Mathfx.Range(x0, x1), yAxis = new Mathfx.Range(y0, y1), keys = keys };
 	}
 
-	// The cars as the world builders index them: 0..2 the player's cars (stinger, duke, goliath), 3.. the AI's (named by Director.Names).
+	// The cars as the world builders index them: 0..2 the player's cars (stinger, duke, goliath), 3.. the AI's (named by Director.Names),
+	// one for each grid slot but the player's.
 	public static GameObject[] CarPrefabs(Transform parent)
 	{
-		GameObject[] cars = new GameObject[3 + CareerAI];
+		GameObject[] cars = new GameObject[2 + GridSlots];
 		for (int i = 0; i < cars.Length; i++)
 		{
 			cars[i] = Host.Prefab(Car(i < 3 ? CarNames[i] : Director.Names[i - 3], parent, i < 3, i % 3));
@@ -287,10 +287,10 @@ public static partial class Scenes
 		r.placed.text = FontText("place", r.placedScreen, new Vector3(0, 0, 10), "", r.font);
 		Build.Text("results_title", r.resultsScreen, new Vector3(0, 140, 10), "results");
 		r.results = r.resultsScreen.gameObject.AddComponent<Results>();
-		r.results.table = Enumerable.Range(0, GridSize).Select(i => new Results.Row
+		r.results.table = Enumerable.Range(0, GridSlots).Select(i => new Results.Row
 		{
-			name = FontText("name" + i, r.resultsScreen, new Vector3(-150, 100 - 30 * i, 10), "", r.font),
-			time = FontText("time" + i, r.resultsScreen, new Vector3(100, 100 - 30 * i, 10), "", r.font),
+			name = FontText("name" + i, r.resultsScreen, new Vector3(-150, 115 - 12 * i, 10), "", r.font),
+			time = FontText("time" + i, r.resultsScreen, new Vector3(100, 115 - 12 * i, 10), "", r.font),
 		}).ToList();
 		Build.Text("timeout", r.timeoutScreen, new Vector3(0, 0, 10), "time out");
 		Build.Text("paused", r.pauseScreen, new Vector3(0, 60, 10), "paused");
@@ -442,7 +442,6 @@ public static partial class Scenes
 		laps.decrement = Build.Button<BSGUIButton>("laps_down", page, new Vector3(-130, -30, 0), "laps -");
 		laps.increment = Build.Button<BSGUIButton>("laps_up", page, new Vector3(130, -30, 0), "laps +");
 		EditAIRacers ai = page.gameObject.AddComponent<EditAIRacers>();
-		ai.max = GridSize - 1;
 		ai.text = Build.Text("ai", page, new Vector3(0, -70, 0), "");
 		ai.decrement = Build.Button<BSGUIButton>("ai_down", page, new Vector3(-130, -70, 0), "ai -");
 		ai.increment = Build.Button<BSGUIButton>("ai_up", page, new Vector3(130, -70, 0), "ai +");

@@ -27,7 +27,7 @@ public static partial class Scenes
 	}
 
 	// Names some scripts look for besides the track marker, and the numbered grid slots' scripts ("slot:script", then the x, z
-	// a script moves its slot by in a career race: the editor set the slot back by it, so it lands on its grid place).
+	// a script moves its slot by in a career race: there the slot is set back by it, so it lands on its grid place).
 	static readonly Dictionary<string, string[]> TrackExtras = new Dictionary<string, string[]>
 	{
 		{ "oval", new[] { "8:AMove8:-1.796598:31.581" } },
@@ -35,7 +35,7 @@ public static partial class Scenes
 	};
 
 	// What the editor put on a track scene beside its path and grid: called by Track(name). The grid's slots are numbered as
-	// the original's 20-car grid; the second career season fills 1 + CareerAI of them.
+	// the original's 20-car grid; single-player fills up to 19 (18 AI), the second career season 1 + CareerAI.
 	public static void TrackBehaviours(TrackData track, string name, Transform[] slots)
 	{
 		GameObject root = track.gameObject;
@@ -59,7 +59,7 @@ public static partial class Scenes
 			{
 				Transform slot = slots[int.Parse(s[0]) - 1];
 				slot.gameObject.AddComponent(s[1]);
-				slot.position -= s.Length > 2 ? slot.rotation * new Vector3(float.Parse(s[2], CultureInfo.InvariantCulture), 0, float.Parse(s[3], CultureInfo.InvariantCulture)) : Vector3.zero;
+				slot.position -= s.Length > 2 && GameObject.Find("career1") != null ? slot.rotation * new Vector3(float.Parse(s[2], CultureInfo.InvariantCulture), 0, float.Parse(s[3], CultureInfo.InvariantCulture)) : Vector3.zero;
 			}
 		}
 		foreach (string swap in new[] { "CarSwap12", "CarSwap15", "CarSwap19" })
