@@ -123,7 +123,7 @@ public static partial class Scenes
 	static void AudioManager()
 	{
 		GameObject go = Manager("AudioPool");
-		for (int i = 0; i < 32; i++)
+		for (int i = 0; i < 48; i++)
 		{
 			GameObject handle = Build.Obj("handle" + i, go.transform, Vector3.zero);
 			handle.AddComponent<AudioSource>();
