@@ -67,15 +67,17 @@ namespace UnityEngine
 
 		static bool Press(Rect position, string text, bool held) { return Touched(Draw(held ? "RepeatButton" : "Button", position, text), held); }
 
+		// A touch in GUI coordinates (y down from the top of the screen).
+		static Vector2 Point(Touch t) { return new Vector2(t.position.x, Screen.height - t.position.y); }
+
 		// A finger on `r` (held) or lifted inside it this frame.
 		static bool Touched(Rect r, bool held)
 		{
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				Touch t = Input.GetTouch(i);
-				float x = t.position.x, y = Screen.height - t.position.y;
 				bool phase = held ? t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled : t.phase == TouchPhase.Ended;
-				if (phase && x >= r.x && x < r.x + r.width && y >= r.y && y < r.y + r.height) return true;
+				if (phase && r.Contains(Point(t))) return true;
 			}
 			return false;
 		}
@@ -124,8 +126,8 @@ namespace UnityEngine
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				Touch t = Input.GetTouch(i);
-				Vector2 p = new Vector2(t.position.x, Screen.height - t.position.y);
-				if (t.phase == TouchPhase.Began && p.x >= r.x && p.x < r.xMax && p.y >= r.y && p.y < r.yMax)
+				Vector2 p = Point(t);
+				if (t.phase == TouchPhase.Began && r.Contains(p))
 				{
 					dragging = r;
 					grab = p;
