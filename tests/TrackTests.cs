@@ -85,7 +85,8 @@ public class TrackTests
 	}
 
 	// The second season's race on alpine: 15 AI fill slots "1".."15" (by name), the player "16"; the swaps and moves leave
-	// the 8th AI at grid place 19, the 12th at place 8 and the 15th at place 12, each car on its own place.
+	// the 8th AI at grid place 19 (slot 19's Stinger move waits for a car tagged STING), the 12th at place 8 and the 15th
+	// at place 12, each car on its own place.
 	[Fact]
 	public void AFullCareerGridStartsWithTheSwappedCars()
 	{

@@ -31,7 +31,7 @@ public static partial class Scenes
 	static readonly Dictionary<string, string[]> TrackExtras = new Dictionary<string, string[]>
 	{
 		{ "oval", new[] { "8:AMove8:-1.796598:31.581" } },
-		{ "alpine", new[] { "Alpine", "8:AMove8:0:101", "18:AztecForwardsMoveCarMed", "19:MoveAztecStingerAI1:0:-150", "20:MoveAztecStingerAI2:0:-200" } },
+		{ "alpine", new[] { "Alpine", "8:AMove8:0:101", "18:AztecForwardsMoveCarMed", "19:MoveAztecStingerAI1", "20:MoveAztecStingerAI2" } },
 	};
 
 	// What the editor put on a track scene beside its path and grid: called by Track(name). The grid's slots are numbered as

@@ -5,6 +5,6 @@ public class MenuWheelSpin : MonoBehaviour {
 	
  void Update ()
  {
- transform.Rotate(Time.deltaTime * 0, 0, 200);
+ transform.Rotate(0, 0, Time.deltaTime * 200);
  }
 }

@@ -6,7 +6,7 @@ public class MoveAztecStingerAI2 : MonoBehaviour {
 
 	{
 
-		if (GameObject.Find("career1") && GameObject.FindGameObjectsWithTag ("STING") != null )  
+		if (GameObject.Find("career1") && GameObject.FindGameObjectsWithTag ("STING").Length > 0 )  
 
 				transform.Translate(0,0,-200);
 
