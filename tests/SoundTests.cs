@@ -54,6 +54,15 @@ public class SoundTests
 	}
 
 	[Fact]
+	public void AClipOfNoCategoryAnswersNullAndTakesNoHandle()
+	{
+		Game.Start("Menu");
+		AudioClip stray = new AudioClip { name = "stray", length = 1 };
+		Assert.All(Enumerable.Range(0, AudioPool.Instance.handles.Length).Select(i => AudioPool.Instance.Play(stray)), Assert.Null);
+		Assert.NotNull(AudioPool.Instance.Play(Scenes.Clips["click"]));
+	}
+
+	[Fact]
 	public void LoopStopsWithItsObjectAndReturnsItsHandle()
 	{
 		Game.Start("Menu");

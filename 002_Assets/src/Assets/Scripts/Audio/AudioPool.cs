@@ -115,11 +115,10 @@ public class AudioPool : MonoBehaviour
 	{
 		if (this.availableHandles.Count > 0)
 		{
-			AudioHandle handle = this.availableHandles.Dequeue();
-			
 			Category cat = null;
 			if (this.categoryLookup.TryGetValue(clip, out cat))
 			{
+				AudioHandle handle = this.availableHandles.Dequeue();
 				handle.Play(clip, cat.volumeControl, location);
 				handle.OnClipFinished += () => { this.EnqueueHandle(handle); };
 				return new Handle(handle);
