@@ -1,5 +1,6 @@
 // Sound (issue 9): a button's one-shot through the pool at category times master volume; listeners, exhaustion, loops, ducking.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -86,5 +87,31 @@ public class SoundTests
 		Assert.Equal(0f, music.VolumeScale);
 		Host.RunSeconds(Scenes.Clips["you_placed"].length);
 		Assert.Equal(1f, music.VolumeScale);
+	}
+
+	[Fact]
+	public void AFanfareOverMusicThePoolCouldNotStartRaisesNoError()
+	{
+		Game.Start("Menu");
+		while (AudioPool.Instance.Play(Scenes.Clips["time_out"]) != null)
+		{
+		}
+		LoadingScreen.Instance.LoadScene("credits");
+		Host.RunSeconds(2);
+		Assert.Empty(Playing("menu_music"));
+		TextWriter console = System.Console.Out;
+		StringWriter printed = new StringWriter();
+		System.Console.SetOut(printed);
+		try
+		{
+			Phone.Run("tap credits_roll");
+			Assert.Single(Playing("you_placed"));
+			Host.RunSeconds(Scenes.Clips["you_placed"].length + 1);
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		Assert.DoesNotContain("Error", printed.ToString());
 	}
 }

@@ -11,8 +11,8 @@ public class LoopWhileActive : MonoBehaviour
 	
 	public float Volume
 	{
-		get { return handle.Volume; }
-		set { handle.Volume = value; }
+		get { return (handle != null && handle.Valid) ? handle.Volume : 1.0f; }
+		set { if (handle != null && handle.Valid) handle.Volume = value; }
 	}
 	
 	public void OnEnable()
