@@ -91,7 +91,7 @@ public class CustomFont : MonoBehaviour
 						if (character != null)
 						{
 							// Make sure we have the correct spawn point.
-							character.transform.position = transform.position + (Vector3.right * (xOffset + (character.renderer.bounds.extents.x)));
+							character.transform.position = transform.position + (Vector3.right * (xOffset + (character.renderer.bounds.extents.x))) + (Vector3.down * yOffset);
 						
 							xOffset += character.renderer.bounds.size.x;
 							
