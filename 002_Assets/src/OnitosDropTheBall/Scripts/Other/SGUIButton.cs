@@ -52,6 +52,7 @@ public class SGUIButton : SGUIBase
                 if (selected)
                 {
                     SendMessage("OnButtonDown", this, options);
+                    selected = false;
                 }
             }
             wasSelected = selected;
@@ -75,13 +76,13 @@ public class SGUIButton : SGUIBase
                 switch (type)
                 {
                     case Type.Text:
-                        selected = GUI.Button(r, text, s);
+                        selected |= GUI.Button(r, text, s);
                         break;
                     case Type.Image:
-                        selected = GUI.Button(r, image, s);
+                        selected |= GUI.Button(r, image, s);
                         break;
                     case Type.Content:
-                        selected = GUI.Button(r, content, s);
+                        selected |= GUI.Button(r, content, s);
                         break;
                 }
             }
