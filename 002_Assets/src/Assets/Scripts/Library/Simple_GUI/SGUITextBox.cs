@@ -18,6 +18,7 @@ public class SGUITextBox : SGUIBase
 			}
 			
 			string s = (string.IsNullOrEmpty(style)) ? "textfield" : style;
+			GUI.changed = false;
 			value = GUI.TextArea(CalculateRegion(), value, maxLength, s);
 			
 			if (GUI.changed)
