@@ -1,5 +1,6 @@
 // Sound (issue 9): a button's one-shot through the pool at category times master volume; listeners, exhaustion, loops, ducking.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -54,6 +55,15 @@ public class SoundTests
 	}
 
 	[Fact]
+	public void AClipOfNoCategoryAnswersNullAndTakesNoHandle()
+	{
+		Game.Start("Menu");
+		AudioClip stray = new AudioClip { name = "stray", length = 1 };
+		Assert.All(Enumerable.Range(0, AudioPool.Instance.handles.Length).Select(i => AudioPool.Instance.Play(stray)), Assert.Null);
+		Assert.NotNull(AudioPool.Instance.Play(Scenes.Clips["click"]));
+	}
+
+	[Fact]
 	public void LoopStopsWithItsObjectAndReturnsItsHandle()
 	{
 		Game.Start("Menu");
@@ -77,5 +87,31 @@ public class SoundTests
 		Assert.Equal(0f, music.VolumeScale);
 		Host.RunSeconds(Scenes.Clips["you_placed"].length);
 		Assert.Equal(1f, music.VolumeScale);
+	}
+
+	[Fact]
+	public void AFanfareOverMusicThePoolCouldNotStartRaisesNoError()
+	{
+		Game.Start("Menu");
+		while (AudioPool.Instance.Play(Scenes.Clips["time_out"]) != null)
+		{
+		}
+		LoadingScreen.Instance.LoadScene("credits");
+		Host.RunSeconds(2);
+		Assert.Empty(Playing("menu_music"));
+		TextWriter console = System.Console.Out;
+		StringWriter printed = new StringWriter();
+		System.Console.SetOut(printed);
+		try
+		{
+			Phone.Run("tap credits_roll");
+			Assert.Single(Playing("you_placed"));
+			Host.RunSeconds(Scenes.Clips["you_placed"].length + 1);
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		Assert.DoesNotContain("Error", printed.ToString());
 	}
 }
