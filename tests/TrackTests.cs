@@ -37,6 +37,24 @@ public class TrackTests
 		}
 	}
 
+	// The oval's path: the accurate closest distance along a point on it, and the orientation across each control point.
+	[Fact]
+	public void ThePathGivesTheDistanceAlongAndTurnsSmoothlyAtItsControlPoints()
+	{
+		Game.Start("oval");
+		SmoothedPath path = TrackData.Instance.path;
+		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
+		foreach (float d in new[] { 5f, 50f, 150f })
+		{
+			Assert.InRange(path.ClosestDistanceAlongAccurate(path.PositionAtDistanceAlong(d, ref cache), 3, ref cache, out _), d - 0.5f, d + 0.5f);
+		}
+		foreach (Melrera.Path.Segment s in path.segments)
+		{
+			Vector3 before = path.OientationAtDistanceAlong(s.StartDistanceAlong - 0.01f, ref cache) * Vector3.forward;
+			Assert.True(Vector3.Dot(before, path.OientationAtDistanceAlong(s.StartDistanceAlong + 0.01f, ref cache) * Vector3.forward) > 0.999f);
+		}
+	}
+
 	// A scene of the named objects, `T` on the last one; it runs `seconds`.
 	static T Scene<T>(float seconds, params string[] names) where T : Component
 	{

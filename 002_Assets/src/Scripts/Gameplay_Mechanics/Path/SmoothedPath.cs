@@ -243,8 +243,8 @@ public class SmoothedPath : MonoBehaviour
                     Vector3 prevPos = segment.PositionAtDistanceAlong(Mathf.Lerp(currentSmoothingDist, 0.0f, cornerPositionAlong));
                     Vector3 curPos = prevSegment.PositionAtDistanceAlong(Mathf.Lerp(prevSegment.Length, startCornerDistance, cornerPositionAlong));
 
-                    Quaternion prevRot = segment.EndRotation;
-                    Quaternion curRot = prevSegment.StartRotation;
+                    Quaternion prevRot = segment.StartRotation;
+                    Quaternion curRot = prevSegment.EndRotation;
 
                     position = Vector3.Lerp(prevPos, curPos, cornerPositionAlong);
                     orientation = Quaternion.Slerp(prevRot, curRot, cornerPositionAlong);
@@ -595,6 +595,6 @@ public class SmoothedPath : MonoBehaviour
         cache.normalisedDistanceAlong = NormaliseDistanceAlong(cache.distanceAlong);
         cache.position = closestPosition;
 
-        return shortestSqrDist;
+        return bestDistance;
     }
 }
