@@ -166,6 +166,33 @@ public class DrivingTests
 		Assert.True(TrackData.Instance[car].distanceAcross < 8);
 	}
 
+	static bool Upright(CarV3 car)
+	{
+		return Vector3.Dot(car.transform.up, Vector3.up) > 0.9f;
+	}
+
+	// Both cars are put back in the same step, and again when they overturn before the next step.
+	[Fact]
+	public void TwoCarsOverturnedAgainRightAfterBeingPutBackArePutBackTogether()
+	{
+		Race(1);
+		CarV3[] cars = System.Linq.Enumerable.ToArray(TrackData.Instance.Cars);
+		Place(cars[0], 20, 0);
+		Place(cars[1], 40, 0);
+		for (int round = 0; round < 2; round++)
+		{
+			foreach (CarV3 car in cars)
+			{
+				car.transform.rotation = Quaternion.AngleAxis(180, car.transform.forward) * car.transform.rotation;
+			}
+			for (int i = 0; i < 150 && !System.Array.Exists(cars, Upright); i++)
+			{
+				Host.Frame();
+			}
+			Assert.All(cars, car => Assert.True(Upright(car)));
+		}
+	}
+
 	static Melrera.Curve Line(float x1, float y0, float y1)
 	{
 		return new Melrera.Curve { xAxis = new Mathfx.Range(0, x1), yAxis = new Mathfx.Range(y0, y1), keys = new float[] { 0, 1 } };

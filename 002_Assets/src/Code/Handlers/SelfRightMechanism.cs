@@ -93,6 +93,6 @@ public class SelfRightMechanism : MonoBehaviour
 				Physics.IgnoreCollision(car.GetComponentInChildren<BoxCollider>(), key.GetComponentInChildren<BoxCollider>());
 			}
 		}
-		countdownToCollisions.Add(car, Time.timeSinceLevelLoad + 5);
+		countdownToCollisions[car] = Time.timeSinceLevelLoad + 5;
 	}
 }
