@@ -193,6 +193,21 @@ public class DrivingTests
 		}
 	}
 
+	[Fact]
+	public void APropFallingOnACarSoundsACrash()
+	{
+		CarV3 car = Race(0);
+		Place(car, 20, 0);
+		Build.Box("prop", null, car.transform.position + Vector3.up * 3, Vector3.one).AddComponent<Rigidbody>();
+		bool crash = false;
+		for (int i = 0; i < 60 && !crash; i++)
+		{
+			Host.Frame();
+			crash = System.Array.Exists(Object.FindObjectsOfType(typeof(AudioHandle)), h => ((AudioHandle)h).audio.isPlaying && ((AudioHandle)h).audio.clip.name == "crash");
+		}
+		Assert.True(crash);
+	}
+
 	static Melrera.Curve Line(float x1, float y0, float y1)
 	{
 		return new Melrera.Curve { xAxis = new Mathfx.Range(0, x1), yAxis = new Mathfx.Range(y0, y1), keys = new float[] { 0, 1 } };

@@ -473,7 +473,7 @@ public class CarV3 : BaseCar
             }
 
             int mine = isPlayer ? int.MinValue : GetHashCode();
-            int other = opponent.isPlayer ? int.MinValue : opponent.GetHashCode();
+            int other = opponent == null ? int.MaxValue : opponent.isPlayer ? int.MinValue : opponent.GetHashCode();
 
 			heavyCollision = mine < other && forceOfImpact > (15 * 15);
 			playerToOpponent = this.isPlayer && heavyCollision;
