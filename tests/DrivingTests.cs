@@ -11,8 +11,8 @@ public class DrivingTests
 	}
 
 	// The single-player race on oval with `ai` opponents from the garage's start button (of a fresh Menu unless `fresh` is
-	// false), run to the green light.
-	internal static CarV3 Race(int ai, bool fresh = true)
+	// false), run to the green light (`everyFrame` before each frame).
+	internal static CarV3 Race(int ai, bool fresh = true, System.Action everyFrame = null)
 	{
 		if (fresh)
 		{
@@ -23,6 +23,10 @@ public class DrivingTests
 		Phone.Run("tap start");
 		for (int i = 0; i < 900 && (SingleWorldBuilder.Instance == null || SingleWorldBuilder.Instance.PlayerCar == null || Find<Countdown>().text.Text != "go"); i++)
 		{
+			if (everyFrame != null)
+			{
+				everyFrame();
+			}
 			Host.Frame();
 		}
 		Assert.Equal("go", Find<Countdown>().text.Text);
@@ -206,6 +210,20 @@ public class DrivingTests
 			crash = System.Array.Exists(Object.FindObjectsOfType(typeof(AudioHandle)), h => ((AudioHandle)h).audio.isPlaying && ((AudioHandle)h).audio.clip.name == "crash");
 		}
 		Assert.True(crash);
+	}
+
+	[Fact]
+	public void ATrackOfTwoDustColoursFillsThePlayersFiveDustSlots()
+	{
+		CarV3 car = Race(0, true, () =>
+		{
+			if (TrackData.Instance != null)
+			{
+				TrackData.Instance.dustColours = new[] { Color.red, Color.green };
+			}
+		});
+		Color[] slots = car.GetComponentInChildren<WheelV3PlayerCar>().grassAnimator.colorAnimation;
+		Assert.Equal(new[] { Color.red, Color.green, Color.green, Color.green, Color.green }, slots);
 	}
 
 	static Melrera.Curve Line(float x1, float y0, float y1)

@@ -86,7 +86,7 @@ public class WheelV3PlayerCar : MonoBehaviour
 					Color[] cc = grassAnimator.colorAnimation;
 					for(int i = 0; i < grassAnimator.colorAnimation.Length; ++i)
 					{
-						cc[i] = TrackData.Instance.dustColours[i];
+						cc[i] = TrackData.Instance.dustColours[Mathf.Min(i, TrackData.Instance.dustColours.Length - 1)];
 					}
 					grassAnimator.colorAnimation = cc;
 				}
