@@ -226,6 +226,18 @@ public class DrivingTests
 		Assert.Equal(new[] { Color.red, Color.green, Color.green, Color.green, Color.green }, slots);
 	}
 
+	[Fact]
+	public void ThePreviewFlyOverRunsAgainWhenGivenTheCarOnceMore()
+	{
+		PreviewCamera preview = null;
+		CarV3 car = Race(0, true, () => preview = preview ?? Find<PreviewCamera>());
+		Assert.False(preview.gameObject.active);
+		preview.Car = car;
+		Assert.True(preview.cameras[0].enabled);
+		Host.RunSeconds(8);
+		Assert.False(preview.gameObject.active || preview.cameras[1].enabled);
+	}
+
 	static Melrera.Curve Line(float x1, float y0, float y1)
 	{
 		return new Melrera.Curve { xAxis = new Mathfx.Range(0, x1), yAxis = new Mathfx.Range(y0, y1), keys = new float[] { 0, 1 } };

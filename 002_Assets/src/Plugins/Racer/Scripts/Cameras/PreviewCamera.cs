@@ -43,6 +43,7 @@ public class PreviewCamera : MonoBehaviour
 		gameObject.SetActiveRecursively(true);
 		transform.position = car.transform.position;
 		transform.rotation = car.transform.rotation;
+		next = 0;
 		cameras[next].enabled = true;
 		next++;
 		direction = (Mathf.Lerp(-1, 1, Random.value) > 0) ? 1 : -1;
