@@ -265,6 +265,18 @@ public class CarV3 : BaseCar
     public void OnDisable()
     {
         engineSound.Stop();
+
+        if (offRoadSound != null)
+        {
+            offRoadSound.Stop();
+            offRoadSound = null;
+        }
+
+        if (tyreScreachSound != null)
+        {
+            tyreScreachSound.Stop();
+            tyreScreachSound = null;
+        }
     }
 
     public void Start()

@@ -55,7 +55,10 @@ public class AccelerometerControls : MonoBehaviour
 	
 	public void OnDisable()
 	{
-		chaseCamera.up = Vector3.up;
+		if(chaseCamera != null)
+		{
+			chaseCamera.up = Vector3.up;
+		}
 	}
 
 	// Update is called once per frame

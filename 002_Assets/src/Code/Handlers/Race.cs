@@ -85,12 +85,12 @@ public class RaceTracker : MonoBehaviour
 			int latest = positions.FindLastIndex(positions.Count - timeOverRacers - 1, positions.Count - finishedRacers - timeOverRacers, HasCarFinished);
 			if(latest != -1)
 			{
-				if(OnRacerFinish != null)
+				for(int i = finishedRacers; i <= latest; i++)
 				{
-					for(int i = finishedRacers; i <= latest; i++)
-					{
-						CarData(positions[i]).Update(track);
+					CarData(positions[i]).Update(track);
 
+					if(OnRacerFinish != null)
+					{
 						OnRacerFinish(positions[i], i);
 					}
 				}

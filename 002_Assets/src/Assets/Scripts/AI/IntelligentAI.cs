@@ -186,7 +186,7 @@ public class IntelligentAI : BaseAI
 		currentSection = null;
 
 		// Scale search region based on when absolute SpeedForwards reaches : speedMPHAtMaxSearchDistance
-		float ramp = Mathfx.Linstep(actualCar.SpeedForwards, 0.0f, speedMPHAtMaxSearchDistance);
+		float ramp = Mathfx.Linstep(Mathf.Abs(actualCar.SpeedForwards) * 2.2369363f, 0.0f, speedMPHAtMaxSearchDistance);
 		Mathfx.Range searchDistance = new Mathfx.Range(Mathf.Lerp(this.scaleDistance.min, this.maxScaleDistance.max, ramp), Mathf.Lerp(this.scaleDistance.max, this.maxScaleDistance.max, ramp));
 
 		Director.Instance.FindCarsAhead(actualCar, searchDistance.max, ref resultsCache);

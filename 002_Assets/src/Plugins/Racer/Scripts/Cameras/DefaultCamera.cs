@@ -7,7 +7,10 @@ public class PlatformSpecificDrawDistance : MonoBehaviour
 	{
 		//keep our screen on all the time in betas
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
-		gameObject.AddComponent("FlareLayer");
+		if(GetComponent<FlareLayer>() == null)
+		{
+			gameObject.AddComponent("FlareLayer");
+		}
 	}
 	public void OnDisable()
 	{
