@@ -11,8 +11,8 @@ public class DrivingTests
 	}
 
 	// The single-player race on oval with `ai` opponents from the garage's start button (of a fresh Menu unless `fresh` is
-	// false), run to the green light.
-	internal static CarV3 Race(int ai, bool fresh = true)
+	// false), run to the green light (`everyFrame` before each frame).
+	internal static CarV3 Race(int ai, bool fresh = true, System.Action everyFrame = null)
 	{
 		if (fresh)
 		{
@@ -23,6 +23,10 @@ public class DrivingTests
 		Phone.Run("tap start");
 		for (int i = 0; i < 900 && (SingleWorldBuilder.Instance == null || SingleWorldBuilder.Instance.PlayerCar == null || Find<Countdown>().text.Text != "go"); i++)
 		{
+			if (everyFrame != null)
+			{
+				everyFrame();
+			}
 			Host.Frame();
 		}
 		Assert.Equal("go", Find<Countdown>().text.Text);
@@ -164,6 +168,74 @@ public class DrivingTests
 		Host.RunSeconds(Find<SelfRightMechanism>().timeUntilSelfRight + 1);
 		Assert.True(Vector3.Dot(car.transform.up, Vector3.up) > 0.9f);
 		Assert.True(TrackData.Instance[car].distanceAcross < 8);
+	}
+
+	static bool Upright(CarV3 car)
+	{
+		return Vector3.Dot(car.transform.up, Vector3.up) > 0.9f;
+	}
+
+	// Both cars are put back in the same step, and again when they overturn before the next step.
+	[Fact]
+	public void TwoCarsOverturnedAgainRightAfterBeingPutBackArePutBackTogether()
+	{
+		Race(1);
+		CarV3[] cars = System.Linq.Enumerable.ToArray(TrackData.Instance.Cars);
+		Place(cars[0], 20, 0);
+		Place(cars[1], 40, 0);
+		for (int round = 0; round < 2; round++)
+		{
+			foreach (CarV3 car in cars)
+			{
+				car.transform.rotation = Quaternion.AngleAxis(180, car.transform.forward) * car.transform.rotation;
+			}
+			for (int i = 0; i < 150 && !System.Array.Exists(cars, Upright); i++)
+			{
+				Host.Frame();
+			}
+			Assert.All(cars, car => Assert.True(Upright(car)));
+		}
+	}
+
+	[Fact]
+	public void APropFallingOnACarSoundsACrash()
+	{
+		CarV3 car = Race(0);
+		Place(car, 20, 0);
+		Build.Box("prop", null, car.transform.position + Vector3.up * 3, Vector3.one).AddComponent<Rigidbody>();
+		bool crash = false;
+		for (int i = 0; i < 60 && !crash; i++)
+		{
+			Host.Frame();
+			crash = System.Array.Exists(Object.FindObjectsOfType(typeof(AudioHandle)), h => ((AudioHandle)h).audio.isPlaying && ((AudioHandle)h).audio.clip.name == "crash");
+		}
+		Assert.True(crash);
+	}
+
+	[Fact]
+	public void ATrackOfTwoDustColoursFillsThePlayersFiveDustSlots()
+	{
+		CarV3 car = Race(0, true, () =>
+		{
+			if (TrackData.Instance != null)
+			{
+				TrackData.Instance.dustColours = new[] { Color.red, Color.green };
+			}
+		});
+		Color[] slots = car.GetComponentInChildren<WheelV3PlayerCar>().grassAnimator.colorAnimation;
+		Assert.Equal(new[] { Color.red, Color.green, Color.green, Color.green, Color.green }, slots);
+	}
+
+	[Fact]
+	public void ThePreviewFlyOverRunsAgainWhenGivenTheCarOnceMore()
+	{
+		PreviewCamera preview = null;
+		CarV3 car = Race(0, true, () => preview = preview ?? Find<PreviewCamera>());
+		Assert.False(preview.gameObject.active);
+		preview.Car = car;
+		Assert.True(preview.cameras[0].enabled);
+		Host.RunSeconds(8);
+		Assert.False(preview.gameObject.active || preview.cameras[1].enabled);
 	}
 
 	static Melrera.Curve Line(float x1, float y0, float y1)
