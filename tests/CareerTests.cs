@@ -95,6 +95,24 @@ public class CareerTests
 		Assert.Equal(p.name, p.points[0].name);
 	}
 
+	// The lobby's board has 16 rows: a profile of 20 entries fills them (first page, more below), one of none shows no pages.
+	[Fact]
+	public void LobbyBoardFillsItsRowsFromMoreEntriesOrNone()
+	{
+		Game.Start("Menu");
+		CareerManager career = CareerManager.Instance;
+		career.seasons[0].ai = 19;
+		CareerManager.Profile p = career[career.ActiveProfile = career.New("ann")];
+		Host.Load("career_lobby");
+		Host.Frame();
+		Assert.Equal("1. " + p.points[0].name.ToUpper(), GameObject.Find("rank0")?.GetComponent<TextMesh>().text);
+		Assert.NotNull(GameObject.Find("down"));
+		p.points.Clear();
+		Host.Load("career_lobby");
+		Host.Frame();
+		Assert.Null(GameObject.Find("down"));
+	}
+
 	[Fact]
 	public void PauseKeepsTheProfilesAsJson()
 	{

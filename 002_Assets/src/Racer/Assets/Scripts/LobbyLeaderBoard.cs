@@ -25,8 +25,8 @@ public class LobbyLeaderBoard : MonoBehaviour {
     public void Start() {
         CareerManager.Profile profile =
             CareerManager.Instance[CareerManager.Instance.ActiveProfile];
-        rows.RemoveRange(profile.points.Count, rows.Count - profile.points.Count);
-        for (int i = 0; i < profile.points.Count; i++) {
+        rows.RemoveRange(Mathf.Min(profile.points.Count, rows.Count), Mathf.Max(0, rows.Count - profile.points.Count));
+        for (int i = 0; i < rows.Count; i++) {
             rows[i].alias.text = (i + 1).ToString() + ". " +
                 profile.points[i].name.ToUpper();
             rows[i].score.text = profile.points[i].points.ToString();
@@ -63,7 +63,7 @@ public class LobbyLeaderBoard : MonoBehaviour {
 
     private void ShowPage(int page) {
         int maxPage = rows.Count / resultsPerPage;
-        maxPage = (rows.Count % resultsPerPage == 0) ? maxPage - 1 : maxPage;
+        maxPage = (rows.Count % resultsPerPage == 0 && maxPage > 0) ? maxPage - 1 : maxPage;
         page = Mathf.Clamp(page, 0, maxPage);
         for(int i = currentPage * resultsPerPage; i < Mathf.Min((currentPage + 1) * resultsPerPage,rows.Count); i++) {
             rows[i].alias.gameObject.active = false;
