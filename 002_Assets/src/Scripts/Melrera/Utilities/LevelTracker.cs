@@ -14,7 +14,8 @@ public class LevelTracker : MonoBehaviour
 	
 	public void Awake()
 	{
-		previous = current = string.Empty;
+		previous = string.Empty;
+		current = Application.loadedLevelName;
 	}
 	
 	public void OnLevelWasLoaded(int level)
