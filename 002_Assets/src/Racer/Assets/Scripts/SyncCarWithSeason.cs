@@ -8,7 +8,7 @@ public class SyncCarWithSeason : MonoBehaviour {
     public void Awake() {
         for (int i = 0; i < CareerManager.Instance.seasons.Length; i++) {
             options[CareerManager.Instance.seasons[i].car]
-                .SetActiveRecursively(i == season);
+                .SetActiveRecursively(CareerManager.Instance.seasons[i].car == CareerManager.Instance.seasons[season].car);
         }
     }
 
