@@ -135,6 +135,27 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void ALobbyThatStartsBeforeThePlayerDataStillShowsThePeersCar()
+	{
+		Game.Start("Menu", player: "G:1000");
+		Environment.SetEnvironmentVariable("GAMECENTER_PORT", port.ToString());
+		Phone.Run("tap multiplayer");
+		Phone.Run("tap match_tracks");
+		Phone.Run("tap matchmaking");
+		Environment.SetEnvironmentVariable("GAMECENTER_PORT", null);
+		Peer peer = new Peer();
+		peer.Find(2, MatchTracker.Instance.Data.BuildMask());
+		Until(() => MatchTracker.Instance.Players == 1);
+		GameObject gameCenter = Shown("GameCenter");
+		gameCenter.active = false; // Game Center is slow to answer: the player data comes after the lobby starts
+		Until(() => Application.loadedLevelName == "syncing" && !LoadingScreen.Instance.Loading);
+		gameCenter.active = true;
+		peer.Send("MatchTracker", "ChooseCar", peer.id + "-2");
+		Until(() => Shown("player1_car2") != null);
+		Dispose(new[] { peer });
+	}
+
+	[Fact]
 	public void FinishTimesSortTiesByArrivalAndTimeOutsLastOnTheResults()
 	{
 		Peer[] all = Lobby(3);

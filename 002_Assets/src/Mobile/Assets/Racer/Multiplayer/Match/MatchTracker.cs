@@ -87,7 +87,7 @@ public class MatchTracker : MonoBehaviour {
 	public string Alias(string id) {
 		string alias = string.Empty;
 		aliasLookup.TryGetValue(id, out alias);
-		return alias;
+		return alias ?? string.Empty;
 	}
 	
 	public int ID(string identifier) {
