@@ -2,11 +2,13 @@
 // match settings, pings and the clock, packets, and the finish order.
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -99,7 +101,7 @@ public class MultiplayerTests
 
 	static string Packet(float time, Vector3 position, Vector3 velocity)
 	{
-		return string.Join(":", new[] { time, position.x, position.y, position.z, 0, 0, 0, 1, velocity.x, velocity.y, velocity.z, 0, 0, 0, 1, 0, 0 });
+		return string.Join(":", new[] { time, position.x, position.y, position.z, 0, 0, 0, 1, velocity.x, velocity.y, velocity.z, 0, 0, 0, 1, 0, 0 }.Select(f => f.ToString(CultureInfo.InvariantCulture)));
 	}
 
 	// The peer's car is sent to `target` (in packets of the times to come).
@@ -177,11 +179,46 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void OnAPhoneWithDecimalCommasTimesAndPacketsPassAsEveryPhoneWritesThem()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Peer[] all = Lobby(2);
+			Peer peer = all[0];
+			Race(all);
+			peer.Send("MatchOverMonitor", "NotifyFinished", peer.id + ",12.5");
+			Phone.Run("tilt -0.7 -1 0");
+			Phone.Run("press accelerator"); // the local car finishes the laps
+			Until(() => Math.Abs(GameObject.Find("race_gui_camera").transform.position.x - 2 * Scenes.PageWidth) < 1);
+			Phone.Run("lift");
+			Assert.Equal(new[] { peer.alias.ToLower(), "00.12.50", "player" }, new[] { "name0", "time0", "name1" }.Select(n => Shown(n).GetComponent<CustomFont>().Text));
+			Assert.Contains(peer.received, m => m[2] == "NotifyFinished" && Regex.IsMatch(m[3], "^" + Me + @",\d+\.\d+$"));
+			Assert.Contains(peer.received, m => m[2] == "NewPacket" && m[3].StartsWith(Me + "-") && !m[3].Contains(","));
+			peer.Send("MatchTracker", "ReboundPing", peer.id);
+			Until(() => peer.received.Any(m => m[2] == "CatchPing" && Regex.IsMatch(m[3], "^" + Me + @"-\d+\.\d\d$")));
+			peer.Send("MatchTracker", "CatchPing", peer.id + "-1.25");
+			Until(() => Time.timeScale < 1); // the peer's clock is far behind
+			Transform remote = Shown(peer.id).transform;
+			Vector3 target = remote.position + remote.forward * 20;
+			float before = Vector3.Distance(remote.position, target);
+			Drive(peer, target);
+			Until(() => Vector3.Distance(remote.position, target) < before / 2);
+			Dispose(all);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void ASecondMatchWithThePeerOfTheFirstStartsAsTheFirstDid()
 	{
 		Peer[] all = Lobby(2);
 		Race(all);
-		all[0].Send("MatchTracker", "CatchPing", all[0].id + "-" + (Time.timeSinceLevelLoad + 10).ToString("0.00"));
+		all[0].Send("MatchTracker", "CatchPing", all[0].id + "-" + (Time.timeSinceLevelLoad + 10).ToString("0.00", CultureInfo.InvariantCulture));
 		Until(() => Time.timeScale > 1.4f); // the peer's clock is ahead
 		MatchTracker.Instance.Disconnect(); // the local player leaves first: no playerDisconnected comes for the peer
 		Host.Load("Menu");
@@ -211,7 +248,7 @@ public class MultiplayerTests
 		Host.RunSeconds(12); // a time behind stays positive: the ping's '-' splits id from time
 		foreach (float offset in new[] { 10f, -10f }) // far enough for the half-ping the peer adds
 		{
-			string time = (Time.timeSinceLevelLoad + offset).ToString("0.00");
+			string time = (Time.timeSinceLevelLoad + offset).ToString("0.00", CultureInfo.InvariantCulture);
 			peer.Send("MatchTracker", "CatchPing", peer.id + "-" + time);
 			Until(() => Math.Abs(Time.timeScale - (offset > 0 ? 1.5f : 0.5f)) < 1e-3);
 		}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 [AddComponentMenu("Racer/Multiplayer/Match/Race Over Monitor")]
 public class MultiplayerRaceOverMonitor : MonoBehaviour {
@@ -53,7 +54,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
     string[] args = data.Split(new char[] { ',' });
     var id = args[0];
     
-    float time = float.Parse(args[1]);
+    float time = float.Parse(args[1], CultureInfo.InvariantCulture);
     while (finishedTimes.ContainsKey(time)) {
       time += Time.fixedDeltaTime;
     }
@@ -83,7 +84,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
   void HandleRaceOnRacerFinish(CarV3 car, int position) {
     if (local.Car == car) {
       // notify other players
-      var data = carToId [car] + "," + race.CarData (car).TotalTime;
+      var data = carToId [car] + "," + race.CarData (car).TotalTime.ToString(CultureInfo.InvariantCulture);
       match.SendToAll("MatchOverMonitor", "NotifyFinished", data, true);
       NotifyFinished(data);
       HandleRaceTrackerOnRaceComplete();

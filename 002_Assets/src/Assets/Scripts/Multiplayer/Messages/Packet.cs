@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Racer {
@@ -35,22 +36,22 @@ namespace Racer {
     public Packet(string input) {
       string[] pieces = input.Split(new char[] { ':' });
       
-      time = float.Parse(pieces[0]);
+      time = float.Parse(pieces[0], CultureInfo.InvariantCulture);
       
-      position = new Vector3(float.Parse(pieces[1]), float.Parse(pieces[2]), float.Parse(pieces[3]));
+      position = new Vector3(float.Parse(pieces[1], CultureInfo.InvariantCulture), float.Parse(pieces[2], CultureInfo.InvariantCulture), float.Parse(pieces[3], CultureInfo.InvariantCulture));
       
       // have to normalize otherwise i have random exceptions in AngleAxis
       // https://bugs.unity3d.com/issue-reports/issue/547325
-      Vector4 normalizedQuat = new Vector4(float.Parse(pieces[4]), float.Parse(pieces[5]), float.Parse(pieces[6]), float.Parse(pieces[7]));
+      Vector4 normalizedQuat = new Vector4(float.Parse(pieces[4], CultureInfo.InvariantCulture), float.Parse(pieces[5], CultureInfo.InvariantCulture), float.Parse(pieces[6], CultureInfo.InvariantCulture), float.Parse(pieces[7], CultureInfo.InvariantCulture));
       normalizedQuat.Normalize();
       orientation = new Quaternion(normalizedQuat.x, normalizedQuat.y, normalizedQuat.z, normalizedQuat.w);
       
-      velocity = new Vector3(float.Parse(pieces[8]), float.Parse(pieces[9]), float.Parse(pieces[10]));
-      angularVelocity = new Vector3(float.Parse(pieces[11]), float.Parse(pieces[12]), float.Parse(pieces[13]));
+      velocity = new Vector3(float.Parse(pieces[8], CultureInfo.InvariantCulture), float.Parse(pieces[9], CultureInfo.InvariantCulture), float.Parse(pieces[10], CultureInfo.InvariantCulture));
+      angularVelocity = new Vector3(float.Parse(pieces[11], CultureInfo.InvariantCulture), float.Parse(pieces[12], CultureInfo.InvariantCulture), float.Parse(pieces[13], CultureInfo.InvariantCulture));
 
-      throttle = float.Parse(pieces[14]);
-      steer = float.Parse(pieces[15]);
-      brake = float.Parse(pieces[16]);
+      throttle = float.Parse(pieces[14], CultureInfo.InvariantCulture);
+      steer = float.Parse(pieces[15], CultureInfo.InvariantCulture);
+      brake = float.Parse(pieces[16], CultureInfo.InvariantCulture);
     }
 
     public Packet(Packet a, Packet b, float t) {
@@ -105,28 +106,28 @@ namespace Racer {
     }
 
     public override string ToString() {
-      string output = time.ToString() + ":";
+      string output = time.ToString(CultureInfo.InvariantCulture) + ":";
 
-      output += position.x.ToString("0.00") + ":";
-      output += position.y.ToString("0.00") + ":";
-      output += position.z.ToString("0.00") + ":";
+      output += position.x.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += position.y.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += position.z.ToString("0.00", CultureInfo.InvariantCulture) + ":";
 
-      output += orientation.x.ToString("0.00") + ":";
-      output += orientation.y.ToString("0.00") + ":";
-      output += orientation.z.ToString("0.00") + ":";
-      output += orientation.w.ToString("0.00") + ":";
+      output += orientation.x.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += orientation.y.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += orientation.z.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += orientation.w.ToString("0.00", CultureInfo.InvariantCulture) + ":";
 
-      output += velocity.x.ToString("0.00") + ":";
-      output += velocity.y.ToString("0.00") + ":";
-      output += velocity.z.ToString("0.00") + ":";
+      output += velocity.x.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += velocity.y.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += velocity.z.ToString("0.00", CultureInfo.InvariantCulture) + ":";
 
-      output += angularVelocity.x.ToString("0.00") + ":";
-      output += angularVelocity.y.ToString("0.00") + ":";
-      output += angularVelocity.z.ToString("0.00") + ":";
+      output += angularVelocity.x.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += angularVelocity.y.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += angularVelocity.z.ToString("0.00", CultureInfo.InvariantCulture) + ":";
 
-      output += throttle.ToString("0.00") + ":";
-      output += steer.ToString("0.00") + ":";
-      output += brake.ToString("0.00");
+      output += throttle.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += steer.ToString("0.00", CultureInfo.InvariantCulture) + ":";
+      output += brake.ToString("0.00", CultureInfo.InvariantCulture);
       return output;
     }
 

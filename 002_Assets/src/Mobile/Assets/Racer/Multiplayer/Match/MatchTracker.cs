@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 [AddComponentMenu("Racer/Multiplayer/Match/Match Tracker")]
 public class MatchTracker : MonoBehaviour {
@@ -153,14 +154,14 @@ public class MatchTracker : MonoBehaviour {
 	
 	#region Pings
 		public void ReboundPing(string id) {
-			SendToIndividual(id, "MatchTracker", "CatchPing", GameCenterBinding.playerIdentifier() + "-" + Time.timeSinceLevelLoad.ToString("0.00"));
+			SendToIndividual(id, "MatchTracker", "CatchPing", GameCenterBinding.playerIdentifier() + "-" + Time.timeSinceLevelLoad.ToString("0.00", CultureInfo.InvariantCulture));
 		}
 	
 		public void CatchPing(string idAndTime) {
 			string[] split = idAndTime.Split(new char[]{'-'});
 			PlayerConnection connection = null;
 			if(connections.TryGetValue(split[0], out connection)) {
-				connection.CatchPing(float.Parse(split[1]));	
+				connection.CatchPing(float.Parse(split[1], CultureInfo.InvariantCulture));	
 			}
 		}	
 	#endregion
