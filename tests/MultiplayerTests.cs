@@ -83,14 +83,14 @@ public class MultiplayerTests
 		return all;
 	}
 
-	// All lock in; the race loads, every builder is done and the countdown says go.
-	static void Race(Peer[] all)
+	// All lock in; the race loads, every builder is done and the countdown says go (or `count`).
+	static void Race(Peer[] all, string count = "go")
 	{
 		foreach (Peer peer in all) peer.Send("lobby", "Lock", peer.id);
 		Phone.Run("tap lock");
 		Until(() => Application.loadedLevelName == "multiplayer_race" && Shown("MatchWorldBuilder") != null);
 		foreach (Peer peer in all) peer.Send("MatchWorldBuilder", "IAmDone", peer.id);
-		Until(() => Shown("countdown").GetComponent<CustomFont>().Text == "go");
+		Until(() => Shown("countdown").GetComponent<CustomFont>().Text == count);
 	}
 
 	static void Dispose(Peer[] all)
@@ -176,6 +176,21 @@ public class MultiplayerTests
 		Assert.Equal(new[] { "00.12.50", "00.12.52", "dnf" }, new[] { text("time0"), text("time1"), text("time2") });
 		Assert.All(all, p => Assert.True(p.Got("MatchOverMonitor", "NotifyTimeOut", Me)));
 		Dispose(all);
+	}
+
+	[Fact]
+	public void APeerThatLeavesInTheCountdownLeavesTheTrackAndTheResultsAsNotFinished()
+	{
+		Peer[] all = Lobby(2);
+		Race(all, "3");
+		all[0].Dispose();
+		Until(() => Shown(all[0].id) == null);
+		Phone.Run("press accelerator"); // over the line, then out of time
+		Host.RunSeconds(3);
+		Phone.Run("lift");
+		Until(() => Math.Abs(GameObject.Find("race_gui_camera").transform.position.x - 2 * Scenes.PageWidth) < 1); // the results screen
+		Assert.Equal(new[] { all[0].alias.ToLower(), "dnf", "player", "dnf" }, new[] { "name0", "time0", "name1", "time1" }.Select(n => Shown(n).GetComponent<CustomFont>().Text));
+		MatchTracker.Instance.Disconnect();
 	}
 
 	[Fact]

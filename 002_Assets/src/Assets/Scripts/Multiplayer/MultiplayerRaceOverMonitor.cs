@@ -143,7 +143,8 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
 
   void HandleMatchOnDisconnect(string id) {
     CarV3 disconnected = carToId[id];
-    if (!race.HasCarFinished(disconnected) && !race.HasTimedOut(disconnected)) {
+    if (race == null || !race.HasCarFinished(disconnected) && !race.HasTimedOut(disconnected)) {
+      NotifyTimeOut(id);
     }
 
     Debug.Log(disconnected + " : " + disconnected.name);
