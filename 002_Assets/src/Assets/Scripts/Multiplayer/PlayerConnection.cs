@@ -75,7 +75,7 @@ public class PlayerConnection : MonoBehaviour {
   }
 
   public void End() {
-    StopCoroutine("SyncLoop");
+    StopAllCoroutines();
     enabled = false;
 
     OnPacketReceived = null;
