@@ -38,7 +38,7 @@ public class LocalPlayerController : MonoBehaviour {
 			CarV3 leader = race.Car(0);
 			if(leader != Car) {
 				Racer.TrackCache carCache = track[Car];
-				if(carCache.distanceAcross < carCache.metadata.tarmacBounds.max || carCache.distanceAcross > -carCache.metadata.tarmacBounds.min) {
+				if(carCache.distanceAcross < carCache.metadata.tarmacBounds.max && carCache.distanceAcross > -carCache.metadata.tarmacBounds.min) {
 					Racer.TrackCache leaderCache = track[leader];
 					float distance = leaderCache.totalDistance - carCache.totalDistance;
 					Car.BoostScale = boostCurve.Evaluate(distance);
