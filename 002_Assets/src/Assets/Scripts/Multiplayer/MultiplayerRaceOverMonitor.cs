@@ -93,7 +93,7 @@ public class MultiplayerRaceOverMonitor : MonoBehaviour {
       Invoke("ShowPlacedScreen", 5f);
       // show finished
       messages.Enqueue("Finnish", 5f);
-      finishedTime = Time.timeSinceLevelLoad + 2f;
+      finishedTime = Time.timeSinceLevelLoad + 5f;
       
       if (TrackData.Instance.laps == TrackData.Instance.defaultLaps) {
         RecordHolder.RecordData records = new RecordHolder.RecordData();
