@@ -95,7 +95,9 @@ public class RemotePlayerController : MonoBehaviour {
 	}
 	
 	public void OnDisable() {
-		connection.OnPacketReceived -= HandleConnectionOnPacketReceived;
+		if(connection != null) {
+			connection.OnPacketReceived -= HandleConnectionOnPacketReceived;
+		}
 	}
 	
 	private Racer.Packet Predict(float time) {
