@@ -67,7 +67,7 @@ public class SynchronisedClock : MonoBehaviour {
     currentTimeAverage /= (1 + remoteTimes.Count);
     
     float timeDelta = Mathf.Clamp(currentTimeAverage - myTime, -maxTimeDelta, maxTimeDelta);
-    Time.timeScale = Mathf.Lerp(timeScaleRange.min, timeScaleRange.max, timeDelta / maxTimeDelta + 0.5f);
+    Time.timeScale = Mathf.Lerp(timeScaleRange.min, timeScaleRange.max, timeDelta / maxTimeDelta * 0.5f + 0.5f);
   }
 
   private void HandleGameCenterMultiplayerManagerplayerDisconnected(string data) {
