@@ -13,6 +13,11 @@ public class GameCenterStore : Racer.Records.BaseStoreType
         authenticate.OnGameCenterAuthenticated += HandleAuthenticated;
     }
 
+    public void OnDisable()
+    {
+        authenticate.OnGameCenterAuthenticated -= HandleAuthenticated;
+    }
+
     public override bool Available(RuntimePlatform platform)
     {
         return platform == RuntimePlatform.IPhonePlayer;
