@@ -104,6 +104,16 @@ public class MultiplayerTests
 		return string.Join(":", new[] { time, position.x, position.y, position.z, 0, 0, 0, 1, velocity.x, velocity.y, velocity.z, 0, 0, 0, 1, 0, 0 }.Select(f => f.ToString(CultureInfo.InvariantCulture)));
 	}
 
+	// The peer's car, sent 20 ahead, comes at least halfway there.
+	static void DriveForward(Peer peer)
+	{
+		Transform remote = Shown(peer.id).transform;
+		Vector3 target = remote.position + remote.forward * 20;
+		float before = Vector3.Distance(remote.position, target);
+		Drive(peer, target);
+		Until(() => Vector3.Distance(remote.position, target) < before / 2);
+	}
+
 	// The peer's car is sent to `target` (in packets of the times to come).
 	static void Drive(Peer peer, Vector3 target)
 	{
@@ -128,11 +138,7 @@ public class MultiplayerTests
 		Assert.NotNull(Shown(peer.id).transform.Find("goliathsingle"));
 		Assert.NotNull(Shown(Me).transform.Find("dukesingle"));
 		Until(() => peer.received.Any(m => m[2] == "NewPacket" && m[3].StartsWith(Me + "-")));
-		Transform remote = Shown(peer.id).transform;
-		Vector3 target = remote.position + remote.forward * 20;
-		float before = Vector3.Distance(remote.position, target);
-		Drive(peer, target);
-		Until(() => Vector3.Distance(remote.position, target) < before / 2);
+		DriveForward(peer);
 		Dispose(all);
 	}
 
@@ -215,11 +221,7 @@ public class MultiplayerTests
 			Until(() => peer.received.Any(m => m[2] == "CatchPing" && Regex.IsMatch(m[3], "^" + Me + @"-\d+\.\d\d$")));
 			peer.Send("MatchTracker", "CatchPing", peer.id + "-1.25");
 			Until(() => Time.timeScale < 1); // the peer's clock is far behind
-			Transform remote = Shown(peer.id).transform;
-			Vector3 target = remote.position + remote.forward * 20;
-			float before = Vector3.Distance(remote.position, target);
-			Drive(peer, target);
-			Until(() => Vector3.Distance(remote.position, target) < before / 2);
+			DriveForward(peer);
 			Dispose(all);
 		}
 		finally
