@@ -13,7 +13,7 @@ public class LibraryTests
 		return Printed(() => Array.ForEach(commands, c => Phone.Run(c)));
 	}
 
-	static string[] Printed(Action act)
+	internal static string[] Printed(Action act)
 	{
 		TextWriter console = Console.Out;
 		StringWriter printed = new StringWriter();

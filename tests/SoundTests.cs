@@ -1,6 +1,5 @@
 // Sound (issue 9): a button's one-shot through the pool at category times master volume; listeners, exhaustion, loops, ducking.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -99,19 +98,12 @@ public class SoundTests
 		LoadingScreen.Instance.LoadScene("credits");
 		Host.RunSeconds(2);
 		Assert.Empty(Playing("menu_music"));
-		TextWriter console = System.Console.Out;
-		StringWriter printed = new StringWriter();
-		System.Console.SetOut(printed);
-		try
+		string[] printed = LibraryTests.Printed(() =>
 		{
 			Phone.Run("tap credits_roll");
 			Assert.Single(Playing("you_placed"));
 			Host.RunSeconds(Scenes.Clips["you_placed"].length + 1);
-		}
-		finally
-		{
-			System.Console.SetOut(console);
-		}
-		Assert.DoesNotContain("Error", printed.ToString());
+		});
+		Assert.DoesNotContain(printed, line => line.Contains("Error"));
 	}
 }
