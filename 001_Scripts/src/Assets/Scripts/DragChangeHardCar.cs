@@ -25,7 +25,7 @@ public class DragChangeHardCar : MonoBehaviour {
 				} else 
 		
 
-						TurnAmmount = 012.5f;
+						TurnAmmount = 12.5f;
 		
 
 
