@@ -17,7 +17,7 @@ public class SGUITexture : SGUIBase
 			Rect r = CalculateRegion();
 			if (autoCalculateAspect)
 			{
-				aspect = (float)texture.width / (float)texture.height;
+				aspect = (float)texture.width / texture.height;
 			}
 			GUI.DrawTexture(r, texture, scaleMode, alphaBlend, aspect);
 		}
