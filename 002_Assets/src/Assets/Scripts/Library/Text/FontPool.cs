@@ -78,7 +78,7 @@ public class FontPool : MonoBehaviour
 			reverseLookup.Add(prefab.name, c);
 		}
 		
-		averageSize /= (float)characters.Length;
+		averageSize /= characters.Length;
 		
 		// Create a bucket for each child [somebody might have precreated some prefabs].
 		for (int i = 0; i < transform.GetChildCount(); ++i)
