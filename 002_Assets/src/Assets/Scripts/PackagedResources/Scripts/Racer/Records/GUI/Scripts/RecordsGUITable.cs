@@ -92,8 +92,8 @@ public class RecordsGUITable : MonoBehaviour
 
             for (int i = 0; i < result; i++)
             {
-                RecordsGUIRow row = rows[i] as RecordsGUIRow;
-                RecordHolder.RecordData record = data[i] as RecordHolder.RecordData;
+                RecordsGUIRow row = rows[i];
+                RecordHolder.RecordData record = data[i];
 
                 if (record.name.Length > maxLength)
                 {
