@@ -87,10 +87,10 @@ public class RecordsGUITable : MonoBehaviour
     {
         if (table == tableName && store == "local")
         {
-            int result = data != null ? Mathf.Min(rows.Count, data.Length) : 0;
-            rows.RemoveRange(result, rows.Count - result);
+            int resultCount = data != null ? Mathf.Min(rows.Count, data.Length) : 0;
+            rows.RemoveRange(resultCount, rows.Count - resultCount);
 
-            for (int i = 0; i < result; i++)
+            for (int i = 0; i < resultCount; i++)
             {
                 RecordsGUIRow row = rows[i];
                 RecordHolder.RecordData record = data[i];
