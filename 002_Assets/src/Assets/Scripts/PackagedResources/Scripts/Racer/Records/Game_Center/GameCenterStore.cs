@@ -27,8 +27,8 @@ public class GameCenterStore : Racer.Records.BaseStoreType
     {
         if (AuthenticateGameCenter.Instance.Authenticated)
         {
-            string postfix = tablePrefix + record.table + tablePostfix;
-            GameCenterBinding.reportScore(record.score, postfix);
+            string leaderboardId = tablePrefix + record.table + tablePostfix;
+            GameCenterBinding.reportScore(record.score, leaderboardId);
         }
     }
 
