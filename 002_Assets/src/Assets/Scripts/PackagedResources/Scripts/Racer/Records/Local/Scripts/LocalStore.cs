@@ -98,7 +98,6 @@ public class LocalStore : Racer.Records.BaseStoreType
             }
             root.Add(kvp.Key, list);
         }
-        string result = MiniJSON.JsonEncode(root);
-        PlayerPrefs.SetString(keyname, result);
+        PlayerPrefs.SetString(keyname, MiniJSON.JsonEncode(root));
     }
 }
