@@ -22,8 +22,7 @@ public class TimeLord : MonoBehaviour
 
 	public void Start()
 	{
-		Timer[] ts = GetComponentsInChildren<Timer>(true);
-		foreach (Timer t in ts)
+		foreach (Timer t in GetComponentsInChildren<Timer>(true))
 		{
 			if (!timers.ContainsKey(t.name))
 			{
