@@ -14,10 +14,10 @@ public class FontPool : MonoBehaviour
 		{
 			if (used < store.Count)
 			{
-				GameObject or = store[used];
-				or.active = true;
+				GameObject character = store[used];
+				character.active = true;
 				used += 1;
-				return or;
+				return character;
 			}
 			
 			return null;
