@@ -119,7 +119,7 @@ public class IntelligentAI : BaseAI
 		distanceAcross = Mathf.Lerp(distanceAcross, targetDistanceAcross, stepRate * distanceAcrossInterpolationRate);
 		
 		for (int i = 0; i < leads.Length; ++i)
-			cache.leads[i].distanceAhead = Mathf.Lerp(leads[i].distanceAhead * 0.5f, leads[i].distanceAhead, Mathfx.Linstep(Mathf.Min(car.SpeedForwards * 2.2369363f, ForcedTopSpeed), 120f, 180f));
+			cache.leads[i].distanceAhead = Mathf.Lerp(leads[i].distanceAhead * 0.5f, leads[i].distanceAhead, Mathfx.Linstep(Mathf.Min(car.SpeedForwards * BaseCar.mpsToMph, ForcedTopSpeed), 120f, 180f));
 			
 		// Reset until we're processed again
 		ForcedTopSpeed = float.MaxValue;
@@ -186,7 +186,7 @@ public class IntelligentAI : BaseAI
 		currentSection = null;
 
 		// Scale search region based on when absolute SpeedForwards reaches : speedMPHAtMaxSearchDistance
-		float ramp = Mathfx.Linstep(Mathf.Abs(actualCar.SpeedForwards) * 2.2369363f, 0.0f, speedMPHAtMaxSearchDistance);
+		float ramp = Mathfx.Linstep(Mathf.Abs(actualCar.SpeedForwards) * BaseCar.mpsToMph, 0.0f, speedMPHAtMaxSearchDistance);
 		Mathfx.Range searchDistance = new Mathfx.Range(Mathf.Lerp(this.scaleDistance.min, this.maxScaleDistance.max, ramp), Mathf.Lerp(this.scaleDistance.max, this.maxScaleDistance.max, ramp));
 
 		Director.Instance.FindCarsAhead(actualCar, searchDistance.max, ref resultsCache);
@@ -311,7 +311,7 @@ public class IntelligentAI : BaseAI
 		if (!reversing)
 		{
 			float speed = (currentSection != null) ? targetSpeedMPH : targetSpeedMPH * 0.9f;
-			float targetAcc = speed - actualCar.SpeedForwards * 2.2369363f;
+			float targetAcc = speed - actualCar.SpeedForwards * BaseCar.mpsToMph;
 			
 			car.Acceleration = Mathf.Lerp(car.Acceleration, targetAcc > 0f ? 1f : -0.1f, stepRate * 2.0f);
     	}
