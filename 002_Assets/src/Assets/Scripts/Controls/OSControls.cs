@@ -80,26 +80,26 @@ public class OSControls : MonoBehaviour
 		chaseCamera.up = rot * Vector3.up;
 		
 		//calculate acceleration/brake
-		float a = Acceleration;
-		float b = Braking;
+		float acceleration = Acceleration;
+		float brakeAmount = Braking;
 		if(controlled.SpeedForwards < 0.01f)
 		{
-			if(b > a)
+			if(brakeAmount > acceleration)
 			{
-				a = -b;
-				b = 0f;
+				acceleration = -brakeAmount;
+				brakeAmount = 0f;
 			}
 			
 			if(controlled.SpeedForwards < -0.01f)
 			{
-				b = Acceleration;
+				brakeAmount = Acceleration;
 			}
 		}
-		if(Mathf.Abs(b) + Mathf.Abs(a) < 0.01f)
-			a = 0f;
+		if(Mathf.Abs(brakeAmount) + Mathf.Abs(acceleration) < 0.01f)
+			acceleration = 0f;
 			
 		controlled.Steer = Steer;
-		controlled.Acceleration = a;
-		controlled.Brake = b;
+		controlled.Acceleration = acceleration;
+		controlled.Brake = brakeAmount;
 	}
 }
