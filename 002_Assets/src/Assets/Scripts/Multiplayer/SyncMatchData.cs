@@ -5,6 +5,6 @@ using UnityEngine;
 public class SyncMatchData : MonoBehaviour {
   public void Start() {
     MatchTracker.MatchData data = MatchTracker.Instance.Data;
-    MatchTracker.Instance.SendToAll("MatchTracker", "EnsureMatchConsistency", "0x" + Convert.ToString((long) data.BuildMask(), 16).PadLeft(8, '0'));
+    MatchTracker.Instance.SendToAll("MatchTracker", "EnsureMatchConsistency", "0x" + Convert.ToString(data.BuildMask(), 16).PadLeft(8, '0'));
   }
 }
