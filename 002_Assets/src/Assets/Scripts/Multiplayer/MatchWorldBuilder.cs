@@ -49,7 +49,7 @@ public class MatchWorldBuilder : MonoBehaviour {
     Debug.Log("Load Track Mesh");
     MatchTracker match = MatchTracker.Instance;
     MatchTracker.MatchData data = match.Data;
-    yield return Application.LoadLevelAdditiveAsync(tracks[(int) data.track]);
+    yield return Application.LoadLevelAdditiveAsync(tracks[data.track]);
 
     Debug.Log("Get Track Info");
     track = TrackData.Instance;
