@@ -506,7 +506,7 @@ public class SmoothedPath : MonoBehaviour
 
         //declare some variables for drawing the smoothed sub path.
         DistanceAlongCache cache = new DistanceAlongCache();
-        float distEach = Length / (float)gizmoSubdivisions;
+        float distEach = Length / gizmoSubdivisions;
 
         //get the start position of our metadata.
         Vector3 previous = PositionAtDistanceAlong(0.0f, ref cache);
@@ -522,7 +522,7 @@ public class SmoothedPath : MonoBehaviour
         for (int i = 0; i < gizmoSubdivisions; ++i)
         {
             //calculate our points
-            float d = ((float)(i + 1) * distEach);
+            float d = ((i + 1) * distEach);
             Vector3 p = Vector3.zero;
             Quaternion q = Quaternion.identity;
             TransformAtDistanceAlong(d, ref cache, out p, out q);
