@@ -585,9 +585,9 @@ public class SmoothedPath : MonoBehaviour
 
             if (i == (iterations - 1))
             {
-                float smalldist = Mathfx.ScalarProjection(position, cStart, cEnd);
-                bestDistance = Mathf.Lerp(start, end, smalldist);
-                closestPosition = Vector3.Lerp(cStart, cEnd, smalldist);
+                float fraction = Mathfx.ScalarProjection(position, cStart, cEnd);
+                bestDistance = Mathf.Lerp(start, end, fraction);
+                closestPosition = Vector3.Lerp(cStart, cEnd, fraction);
             }
         }
 
