@@ -1,4 +1,4 @@
-// t.Lerp(from, to) as IntelligentAI calls it.
+// t.Lerp(from, to): Mathf.Lerp with t as the receiver.
 using UnityEngine;
 
 public static class FloatExtensions
