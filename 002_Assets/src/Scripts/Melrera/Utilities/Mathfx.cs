@@ -46,7 +46,7 @@ public static class Mathfx
 		return value >= min && value <= max;
 	}
 
-	// Both projections give the fraction along b (or along the line): SmoothedPath lerps by them.
+	// Both projections give the fraction along b (or along the line).
 	public static float ScalarProjection(Vector3 a, Vector3 b)
 	{
 		return Vector3.Dot(a, b) / b.sqrMagnitude;
