@@ -19,13 +19,13 @@ public class CullRegion : MonoBehaviour
 		Melrera.Path.DistanceAlongCache cache = new Melrera.Path.DistanceAlongCache();
 		int steps = 100;
 
-		float increment = (range.max - range.min) / (float)steps;
+		float increment = (range.max - range.min) / steps;
 
 		Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
 		for(int i = 0; i < steps; i++)
 		{
 			Debug.Log(name + " : " + i);
-			float position = range.min + (float)i * increment;
+			float position = range.min + i * increment;
 			Vector3 closest = path.PositionAtDistanceAlong(position, ref cache);
 			
 			if(i == 0)
