@@ -32,7 +32,7 @@ public class ChaseCamera : BaseCamera
 
 		Camera.main.fieldOfView = 85f;
 		
-		float goalDistance = targetDistance.Evaluate(car.SpeedForwards * 2.2369363f);
+		float goalDistance = targetDistance.Evaluate(car.SpeedForwards * BaseCar.mpsToMph);
 		
 		Vector3 goalOffset = ((Mathf.Abs(car.SpeedForwards) > (targetDistance.xAxis.min*0.5f)) ? car.Velocity.normalized : car.transform.forward) * goalDistance;
 		
