@@ -332,9 +332,7 @@ public class CarV3 : BaseCar
     {
         float rpm = RPM;
 
-        float bp = Mathfx.Linstep(rpm, rpmCurve.yAxis.min, rpmCurve.yAxis.max);
-
-        engineSound.Pitch = 1.0f + bp;
+        engineSound.Pitch = 1.0f + Mathfx.Linstep(rpm, rpmCurve.yAxis.min, rpmCurve.yAxis.max);
         engineSound.Volume = Mathfx.Linstep(Time.timeScale, 0.1f, 0.5f) * engineVolume;
 
         if(isPlayer && Mathf.Abs(lastRPM - rpm) > Mathf.Lerp(rpmCurve.yAxis.min,rpmCurve.yAxis.max, 0.25f) - rpmCurve.yAxis.min)
@@ -509,9 +507,7 @@ public class CarV3 : BaseCar
         {
             Debug.Log(name + " vs " + collision.gameObject.name + " = " + name);
         	
-			AudioClip a = heavyCollision ? heavyCollisionClip : collisionClip;
-			
-			AudioPool.Handle h = AudioPool.Instance.Play(a, node);
+			AudioPool.Handle h = AudioPool.Instance.Play(heavyCollision ? heavyCollisionClip : collisionClip, node);
 			
 			if(h != null)
 			{
