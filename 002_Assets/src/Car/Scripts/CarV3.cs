@@ -378,14 +378,14 @@ public class CarV3 : BaseCar
             Vector3 e = visualisation.localRotation.eulerAngles;
             e.y = Mathfx.Wrap(e.y, -180, 180);
 
-            float ea = 0.0f;
+            float driftAngle = 0.0f;
             
             if (contacts[0].touching && contacts[1].touching)
             {
-                ea = Mathf.Sign(Steer) * DriftAmount;
+                driftAngle = Mathf.Sign(Steer) * DriftAmount;
             }
 
-            e.y = Mathf.Lerp(e.y, ea, driftSmooth * Time.deltaTime);
+            e.y = Mathf.Lerp(e.y, driftAngle, driftSmooth * Time.deltaTime);
 
             visualisation.localRotation = Quaternion.Euler(e);
 
@@ -519,10 +519,10 @@ public class CarV3 : BaseCar
     void CalculateAcceleration()
     {
         float force = Acceleration > 0.0f ? ForwardAcceleration * Acceleration : ReverseAcceleration * Acceleration;
-        float b = Time.timeSinceLevelLoad - startBrakeTime < (flickPosibilityTimeOut) ? 0.0f : Brake;
+        float appliedBrake = Time.timeSinceLevelLoad - startBrakeTime < (flickPosibilityTimeOut) ? 0.0f : Brake;
 
         speed += force * Time.fixedDeltaTime;
-        speed *= 1.0f - b * brakeAmount * Time.fixedDeltaTime;
+        speed *= 1.0f - appliedBrake * brakeAmount * Time.fixedDeltaTime;
 
         Vector3 forwardVelocity = node.forward * speed;
 
@@ -535,15 +535,15 @@ public class CarV3 : BaseCar
     {
         latestSteerDegrees = SteeringAngle * Steer;
 
-        float s = latestSteerDegrees * Mathf.Deg2Rad;
-        float b = wheelBase / Mathf.Sin(s);
-        float c = SpeedForwards / b;
-        Vector3 a = node.up * c;
+        float steerRadians = latestSteerDegrees * Mathf.Deg2Rad;
+        float turnRadius = wheelBase / Mathf.Sin(steerRadians);
+        float turnRate = SpeedForwards / turnRadius;
+        Vector3 targetSpin = node.up * turnRate;
 
-        Vector3 g = a - node.up * Vector3.Dot(node.up, body.angularVelocity);
+        Vector3 spinChange = targetSpin - node.up * Vector3.Dot(node.up, body.angularVelocity);
 
-        body.AddTorque(g, ForceMode.VelocityChange);
-		body.AddForce(g.y * node.right * angularDriftScale, ForceMode.VelocityChange);
+        body.AddTorque(spinChange, ForceMode.VelocityChange);
+		body.AddForce(spinChange.y * node.right * angularDriftScale, ForceMode.VelocityChange);
     }
 
     void CalculateDownForce()
