@@ -62,10 +62,9 @@ namespace Racer
 			track.path.ClosestDistanceAlongAccurate(car.transform, accuracy, ref cache, out closestPosition, ref data);
 
 			internalCache = cache.Clone();
-			Vector3 a = closestPosition;
-			Vector3 b = track.path.PositionAtDistanceAlong(cache.normalisedDistanceAlong + 10f, ref internalCache);
+			Vector3 ahead = track.path.PositionAtDistanceAlong(cache.normalisedDistanceAlong + 10f, ref internalCache);
 			
-			orientationOfTrack = Quaternion.LookRotation(b - a, Vector3.up);
+			orientationOfTrack = Quaternion.LookRotation(ahead - closestPosition, Vector3.up);
 
 			distanceAcross = Vector3.Dot(car.transform.position - closestPosition, orientationOfTrack * Vector3.right);
 
