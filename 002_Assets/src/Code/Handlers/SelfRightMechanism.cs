@@ -46,11 +46,11 @@ public class SelfRightMechanism : MonoBehaviour
 
 					if (countdownToCollisions.ContainsKey(key) && countdownToCollisions[key] < Time.timeSinceLevelLoad)
 					{
-						foreach (var key2 in track.Cars)
+						foreach (var other in track.Cars)
 						{
-							if (key != key2)
+							if (key != other)
 							{
-								Physics.IgnoreCollision(key.GetComponentInChildren<BoxCollider>(), key2.GetComponentInChildren<BoxCollider>(), false);
+								Physics.IgnoreCollision(key.GetComponentInChildren<BoxCollider>(), other.GetComponentInChildren<BoxCollider>(), false);
 							}
 						}
 						countdownToCollisions.Remove(key);
