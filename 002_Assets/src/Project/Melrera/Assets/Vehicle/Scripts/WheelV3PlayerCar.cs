@@ -125,7 +125,7 @@ public class WheelV3PlayerCar : MonoBehaviour
 			smoke.emit = car.Screaching;
 			
 			if(grass != null)
-				grass.emit = car.OnGrass && car.SpeedForwards * 2.23693629205440f > 10;
+				grass.emit = car.OnGrass && car.SpeedForwards * BaseCar.mpsToMph > 10;
 		}
 	}
 }
