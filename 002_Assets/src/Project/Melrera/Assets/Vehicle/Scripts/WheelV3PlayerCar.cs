@@ -83,12 +83,12 @@ public class WheelV3PlayerCar : MonoBehaviour
 					grass.enabled = false;
 				else
 				{
-					Color[] cc = grassAnimator.colorAnimation;
+					Color[] colours = grassAnimator.colorAnimation;
 					for(int i = 0; i < grassAnimator.colorAnimation.Length; ++i)
 					{
-						cc[i] = TrackData.Instance.dustColours[Mathf.Min(i, TrackData.Instance.dustColours.Length - 1)];
+						colours[i] = TrackData.Instance.dustColours[Mathf.Min(i, TrackData.Instance.dustColours.Length - 1)];
 					}
-					grassAnimator.colorAnimation = cc;
+					grassAnimator.colorAnimation = colours;
 				}
 			}
 		}
