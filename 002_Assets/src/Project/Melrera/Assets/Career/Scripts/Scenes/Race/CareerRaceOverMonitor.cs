@@ -184,8 +184,8 @@ public class CareerRaceOverMonitor : MonoBehaviour
 		leaderboard.ShowPage(0);
 		
 		float timeSinceFinished = Time.timeSinceLevelLoad - finishedTime;
-		float teTime = placedScreenDuration - timeSinceFinished;
-		StartCoroutine(ShowResultsScreen(Mathf.Max (0, teTime)));
+		float remainingTime = placedScreenDuration - timeSinceFinished;
+		StartCoroutine(ShowResultsScreen(Mathf.Max (0, remainingTime)));
 		
 		resultsShown = true;
 	}
