@@ -175,11 +175,11 @@ public class MatchTracker : MonoBehaviour {
 	}
 	
 	public void NewPacket(string idAndPacket) {
-		int id = idAndPacket.IndexOf('-');
-		string identifier = idAndPacket.Substring(0, id);
+		int separator = idAndPacket.IndexOf('-');
+		string identifier = idAndPacket.Substring(0, separator);
 		PlayerConnection connection = null;
 		if(connections.TryGetValue(identifier, out connection)) {
-			connection.NewPacket(idAndPacket.Substring(id+1));	
+			connection.NewPacket(idAndPacket.Substring(separator+1));	
 		} else {
 			Debug.Log("NEW PACKET RECEIVER NOT FOUND: " + identifier);	
 		}
