@@ -326,11 +326,11 @@ public class MatchTracker : MonoBehaviour {
 		}
 		
 		public static MatchData FromMask(uint mask) {
-			byte t = FromMask(mask, Values.Track);
-			t--;
-			byte a = FromMask(mask, Values.AI);
-			byte l = FromMask(mask, Values.Laps);
-			return new MatchData(t, a, l);
+			byte track = FromMask(mask, Values.Track);
+			track--;
+			byte airacers = FromMask(mask, Values.AI);
+			byte laps = FromMask(mask, Values.Laps);
+			return new MatchData(track, airacers, laps);
 		}
 		
 		private static uint Mask(byte b, Values v) {
