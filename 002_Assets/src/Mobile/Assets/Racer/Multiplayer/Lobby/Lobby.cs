@@ -66,6 +66,6 @@ public class Lobby : MonoBehaviour {
 		
 		Debug.Log("START-O GAME-O");
 		// everyone agreed!
-		LoadingScreen.Instance.LoadScene("multiplayer_race", trackName[(int)MatchTracker.Instance.Data.track], false);
+		LoadingScreen.Instance.LoadScene("multiplayer_race", trackName[MatchTracker.Instance.Data.track], false);
 	}
 }
