@@ -24,8 +24,8 @@ public class LobbyOnSelection : MonoBehaviour {
 	private void HandleMenuOnSelection (int id) {
         MatchTracker.MatchData m = new MatchTracker.MatchData(
                 (byte)(id + 2),
-                (byte)0,
-                (byte)3
+                0,
+                3
                 );        
         multiplayerMatch.Data = m;
 	}
