@@ -22,11 +22,10 @@ public class LobbyOnSelection : MonoBehaviour {
 	}
 
 	private void HandleMenuOnSelection (int id) {
-        MatchTracker.MatchData m = new MatchTracker.MatchData(
+        multiplayerMatch.Data = new MatchTracker.MatchData(
                 (byte)(id + 2),
                 0,
                 3
                 );        
-        multiplayerMatch.Data = m;
 	}
 }
